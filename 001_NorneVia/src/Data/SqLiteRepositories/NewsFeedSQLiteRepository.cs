@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using NorneVia.Data.Abstractions;
+using NorneVia.Data.Abstractions.RepositoryInterfaces;
+using NorneVia.DeviceManagers;
+using NorneVia.Models;
+using Xamarin.Forms;
+
+namespace NorneVia.Data.SqLiteRepositories
+{
+	public class NewsFeedSQLiteRepository : SQLiteDataRepositoryBase<NewsFeed>, INewsFeedRepository
+	{
+		public NewsFeedSQLiteRepository(ISQLite sqLite) : base(sqLite)
+		{ }
+
+		public async Task<IEnumerable<NewsFeed>> GetActiveNewsFeed(int customerId)
+		{
+			// The clock is read once so the expiry cutoff stays fixed for the query; an item
+			// expiring exactly now counts as expired because the test is strictly greater.
+			var now = DateTime.Now;
+			await EnsureInitialized().ConfigureAwait(false);
+			var customerRegions = await GetCustomerNewsFeedIds(customerId);
+			var activeNewsFeeds = await Database.Table<NewsFeed>().Where(x=>customerRegions.Contains(x.NewsFeedID)&&(x.ExpirationDate==null||x.ExpirationDate>now)).ToListAsync().ConfigureAwait(false);
+			return activeNewsFeeds;
+		}
+
+		public async Task<int> GetActiveNewsFeedCount(int customerId)
+		{
+			var now = DateTime.Now;
+			await EnsureInitialized().ConfigureAwait(false);
+			var customerRegions = await GetCustomerNewsFeedIds(customerId);
+			// This filter must stay identical to GetActiveNewsFeed so the count matches the listed
+			// items.
+			var activeNewsFeeds = await Database.Table<NewsFeed>().Where(x => customerRegions.Contains(x.NewsFeedID) && (x.ExpirationDate == null || x.ExpirationDate > now)).CountAsync().ConfigureAwait(false);
+			return activeNewsFeeds;
+		}
+
+		private async Task<IEnumerable<int>> GetCustomerNewsFeedIds(int customerId)
+		{
+			await EnsureInitialized().ConfigureAwait(false);
+			// The row list is materialized before projecting; an empty list makes the Contains
+			// filter match nothing, so the result is empty rather than all items.
+			var customerRegionNewsFeedIds = (await Database.Table<CustomerRegionNewsFeed>().Where(x=>x.CustomerId==customerId).ToListAsync().ConfigureAwait(false)).Select(x => x.NewsFeedId).ToList();
+			return customerRegionNewsFeedIds;
+		}
+
+		public async Task<int> GetNewsFeedImageCount(int newsFeedID)
+		{
+			await EnsureInitialized().ConfigureAwait(false);
+			int newsFeedImageCount = await Database.Table<NewsFeedImage>().Where(x=>x.NewsFeedId==newsFeedID).CountAsync().ConfigureAwait(false);
+			return newsFeedImageCount;
+		}
+
+
+		public async Task<IEnumerable<int>> GetNewsFeedImageIds(int newsFeedId)
+		{
+			await EnsureInitialized().ConfigureAwait(false);
+			var newsFeedImageIds = (await Database.Table<NewsFeedImage>().Where(x=>x.NewsFeedId==newsFeedId).ToListAsync().ConfigureAwait(false)).Select(x => x.ImageId).ToList();
+			return newsFeedImageIds;
+		}
+
+
+
+
+		public async Task<IEnumerable<NewsFeed>> GetFeaturedNewsFeed(int customerId, int? regionId)
+		{
+			var now = DateTime.Now;
+			await EnsureInitialized().ConfigureAwait(false);
+			var newsFeedList = new List<NewsFeed>();
+			// ToDictionary throws ArgumentException if one customer has the same news item
+			// featured twice among the matching rows, which can happen when regionId is null and
+			// the item is featured in several regions.
+			var customerRegions = (await Database.Table<CustomerRegionNewsFeed>().Where(x =>
+				x.CustomerId == customerId && (!regionId.HasValue || x.RegionId == regionId) &&
+				x.IsFavorite == true && x.FavoriteIndex>=0).ToListAsync().ConfigureAwait(false)).ToDictionary(x=>x.NewsFeedId,x=>x.FavoriteIndex);
+			var tmpFavNewsFeedIds = customerRegions?.Keys.ToList();
+			// An empty list is returned when no items are featured, never null.
+			if (tmpFavNewsFeedIds==null||tmpFavNewsFeedIds.Count()==0)
+			{
+				return newsFeedList;
+			}
+
+			var allFavNewsFeed = await Database.Table<NewsFeed>().Where(x => tmpFavNewsFeedIds.Contains(x.NewsFeedID) && (x.ExpirationDate == null || x.ExpirationDate > now)).ToListAsync().ConfigureAwait(false);
+			newsFeedList = allFavNewsFeed;
+			foreach (var newsFeed in newsFeedList)
+			{
+				// Every item here passed the Contains filter on the dictionary keys, so the
+				// indexer cannot miss; the order of the returned list is whatever SQLite returns,
+				// and callers sort by FavoriteIndex themselves.
+				newsFeed.FavoriteIndex = customerRegions[newsFeed.NewsFeedID];
+			}
+			return newsFeedList;
+		}
+	}
+}

@@ -1,0 +1,542 @@
+using NorneVia.Data.Abstractions.RepositoryInterfaces;
+using NorneVia.DeviceManagers;
+using NorneVia.Helpers;
+using NorneVia.Localization;
+using NorneVia.Models;
+using NorneVia.ViewControls.Tordenia.CustomMap;
+using Prism.Commands;
+using Prism.Navigation;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Input;
+
+namespace NorneVia.ViewModels
+{
+	public class RouteMapPageViewModel : BaseViewModel
+	{
+		#region fields
+
+		private readonly IRouteRepository _routeRepository;
+		private readonly IPoiRepository _poiRepository;
+		private readonly IPoi_i18nRepository _poi_i18nRepository;
+		private readonly ILocationTracker _locationTracker;
+		private GeographicLocation _currentPosition;
+		public string _positionStatus;
+		private GeographicLocation _startPosition;
+		private Route _route;
+		private ObservableRangeCollection<Route> _mapRoutes;
+		private ObservableRangeCollection<Poi> _routePois;
+		private MapLayerType _mapLayerType;
+		private List<ChartPoint> _routeChartPoints;
+		private List<ChartPoint> _routeChartMarkers;
+
+		private ICommand _navigateToPoi;
+		private ICommand _selectMapLayer;
+		private ICommand _toggleHeightChart;
+
+		#endregion fields
+
+		#region properties
+
+		public GeographicLocation CurrentPosition
+		{
+			get { return _currentPosition; }
+			set { SetProperty(ref _currentPosition, value); }
+		}
+
+		public string PositionStatus
+		{
+			get { return _positionStatus; }
+			set { SetProperty(ref _positionStatus, value); }
+		}
+
+		public GeographicLocation StartPosition
+		{
+			get { return _startPosition; }
+			set { SetProperty(ref _startPosition, value); }
+		}
+
+		public Route Route
+		{
+			get { return _route; }
+			set
+			{
+				SetProperty(ref _route, value);
+				// Every assignment wraps the route in a new one-item collection, because the map
+				// binds to a list of routes.
+				ObservableRangeCollection<Route> lstMapRoutes = new ObservableRangeCollection<Route>();
+				lstMapRoutes.Add(value);
+				MapRoutes = lstMapRoutes;
+			}
+		}
+
+		public ObservableRangeCollection<Route> MapRoutes
+		{
+			get { return _mapRoutes; }
+			set { SetProperty(ref _mapRoutes, value); }
+		}
+
+		public ObservableRangeCollection<Poi> RoutePois
+		{
+			get { return _routePois; }
+			set { SetProperty(ref _routePois, value); }
+		}
+
+		public MapLayerType MapLayerType
+		{
+			get { return _mapLayerType; }
+			set { SetProperty(ref _mapLayerType, value); }
+		}
+
+		public List<ChartPoint> RouteChartPoints
+		{
+			get { return _routeChartPoints; }
+			set { SetProperty(ref _routeChartPoints, value); }
+		}
+
+		public List<ChartPoint> RouteChartMarkers
+		{
+			get { return _routeChartMarkers; }
+			set { SetProperty(ref _routeChartMarkers, value); }
+		}
+
+		#endregion properties
+
+		#region commands
+
+		public ICommand NavigateToPoiCommand => _navigateToPoi ?? (_navigateToPoi = new DelegateCommand<Poi>(NavigateToPoi));
+		public ICommand SelectMapLayerCommand => _selectMapLayer ?? (_selectMapLayer = new DelegateCommand(OnSelectMapLayer));
+		public ICommand ToggleHeightChartCommand => _toggleHeightChart ?? (_toggleHeightChart = new DelegateCommand(OnToggleHeightChartCommand));
+
+		// other
+		private int lastKnownPointIndex = default(int);
+
+		/// <summary>
+		/// Sampling step shared by chart building and position matching; both must use the same
+		/// value.
+		/// </summary>
+		private int N = 5; // desplay each N-th element only
+
+		#endregion commands
+
+		#region constructor
+
+		public RouteMapPageViewModel(
+			INavigationService navigationService,
+			IRouteRepository routeRepository,
+			IPoiRepository poiRepository,
+			IPoi_i18nRepository poi_i18nRepository,
+			ILocationTracker locationTracker) : base(navigationService)
+		{
+			_routeRepository = routeRepository;
+			_poiRepository = poiRepository;
+			_poi_i18nRepository = poi_i18nRepository;
+			_locationTracker = locationTracker;
+		}
+
+		#endregion constructor
+
+		#region methods
+
+		private async void NavigateToPoi(Poi poi)
+		{
+			var navigationParams = new NavigationParameters();
+			navigationParams.Add("poi", poi);
+			navigationParams.Add("route", Route);
+			await _navigationService.NavigateAsync("PoiDetailsPage", navigationParams);
+		}
+
+		private async void OnSelectMapLayer()
+		{
+			var navigationParams = new NavigationParameters();
+			navigationParams.Add("selectedMapLayer", MapLayerType);
+			await _navigationService?.NavigateAsync("RouteMapLayersPage", navigationParams);
+		}
+
+		private void OnToggleHeightChartCommand()
+		{
+			// Chart points must exist before markers, since marker lookup indexes into
+			// RouteChartPoints.
+			LoadRouteChartPoints();
+			LoadChartMarkers();
+		}
+
+		#region base overrides
+
+		public override async void OnNavigatedTo(INavigationParameters parameters)
+		{
+			base.OnNavigatedTo(parameters);
+
+			// Route
+			if (parameters.ContainsKey("route") && parameters["route"] != null)
+			{
+				// A route takes priority; poiId is read only when no route was passed.
+				Route = parameters["route"] as Route;
+			}
+			// Poi
+			else if (parameters.ContainsKey("poiId"))
+			{
+				int? poiId = parameters["poiId"] as int?;
+
+				if (poiId.HasValue)
+				{
+					// Single-point mode: the page shows just this one point of interest with no
+					// route.
+					RoutePois = new ObservableRangeCollection<Poi>(new List<Poi> { await _poiRepository.GetItem(poiId.Value) });
+				}
+				else
+				{
+					await _navigationService.GoBackAsync();
+				}
+			}
+
+			// Map layer
+			if (parameters.ContainsKey("mapLayer"))
+			{
+				MapLayerType = parameters["mapLayer"] as MapLayerType;
+			}
+
+			// Route point
+			if (parameters.ContainsKey("routePoints") && Route != null)
+			{
+				// Points passed in navigation replace any already on the route, so LoadRoutePoints
+				// will not fetch them again.
+				Route.RoutePoints = new ObservableRangeCollection<RoutePoint>(parameters["routePoints"] as IEnumerable<RoutePoint>);
+			}
+
+			// Start position
+			StartPosition = null;
+			if (parameters.ContainsKey("startPosition"))
+			{
+				StartPosition = parameters["startPosition"] as GeographicLocation;
+			}
+
+			// Position tracker
+			CurrentPosition = await _locationTracker.GetCurrentLocation();
+			// Handlers are attached on every visit and removed in OnNavigatedFrom; both must stay
+			// paired or events fire twice.
+			_locationTracker.PositionChanged += OnPositionChanged;
+			_locationTracker.PositionError += OnPositionError;
+
+			// start listening
+			await _locationTracker.StartListening();
+
+			// load data
+			await Task.WhenAll(LoadRoutePoints(), LoadRoutePois());
+
+			await Translate();
+		}
+
+		public override async void OnNavigatedFrom(INavigationParameters parameters)
+		{
+			base.OnNavigatedFrom(parameters);
+
+			// Unsubscribing before stopping keeps late position events from updating a page that
+			// has been left.
+			_locationTracker.PositionChanged -= OnPositionChanged;
+			_locationTracker.PositionError -= OnPositionError;
+
+			await _locationTracker.StopListening();
+		}
+
+		#endregion base overrides
+
+		#region position
+
+		private void OnPositionChanged(object sender, GeographicLocation position)
+		{
+			PositionStatus = "Position changed";
+			CurrentPosition = position;
+		}
+
+		private void OnPositionError(object sender, string errorMessage)
+		{
+			PositionStatus = errorMessage;
+		}
+
+		#endregion position
+
+		#region empty result API fetching
+
+		private async Task LoadRoutePoints()
+		{
+			// no route set
+			if (Route == null)
+			{
+				return;
+			}
+
+			if (Route.RoutePoints == null)
+			{
+				try
+				{
+					Route.RoutePoints = new ObservableRangeCollection<RoutePoint>(await _routeRepository.GetRoutePoints(Route.RouteId));
+				}
+				catch (Exception e)
+				{
+					Logger.Instance.Error(e, "Exception occured while binding route image {0}", Route.DetailsImageId);
+				}
+				// Raised even when loading failed, so the map redraws the route with whatever
+				// points it holds.
+				MapRoutes.RaiseCollectionChanged();
+			}
+
+			// start position
+			if (StartPosition == null && Route.RoutePoints.Count > 0)
+			{
+				// Without a start position from navigation, the map centres on the route's points.
+				StartPosition = GeographicLocation.GetCentralGeoCoordinateSimple(Route.RoutePoints);
+			}
+		}
+
+		/// <summary>
+		/// Loading location inside last and new location
+		/// </summary>
+		private void LoadChartMarkers()
+		{
+			try
+			{
+				// Index 0 is treated as "no previous marker", so a marker placed on the first
+				// chart point is not removed before the next one is added.
+				ChartPoint lastChartPoint = (lastKnownPointIndex > 0) ? RouteChartPoints[lastKnownPointIndex] : null;
+				ChartPoint newChartMarker = GetMyPositionOnRoute();
+
+				if (lastChartPoint != null)
+				{
+					if (RouteChartMarkers.Contains(lastChartPoint))
+					{
+						RouteChartMarkers.Remove(lastChartPoint);
+					}
+				}
+
+				if (newChartMarker != null)
+				{
+					RouteChartMarkers.Add(newChartMarker);
+				}
+			}
+			catch (Exception e)
+			{
+				Logger.Instance.Error(e, "Exception occured calculateing route chart data");
+			}
+		}
+
+		private ChartPoint GetMyPositionOnRoute()
+		{
+			ObservableRangeCollection<RoutePoint> routePoints = Route?.RoutePoints;
+
+			if (CurrentPosition == null || routePoints == null || routePoints?.Count <= 0)
+			{
+				return null;
+			}
+
+			try
+			{
+				// location tmp pont
+				double startDistance = GeographicLocation.GetDistance(routePoints[0].Latitude, routePoints[0].Longitude, CurrentPosition.Latitude, CurrentPosition.Longitude);
+
+				// startDistance > 1.5 * route length
+				double? threshold = Route?.RouteLength * 1.5;
+				if (startDistance > threshold)
+				{
+					// we are to far
+					return null;
+				}
+
+				// The search resumes from lastKnownPointIndex, so the marker only moves forward
+				// along the route; it starts at the last chart index found, which is then used as
+				// a raw point index.
+				int indexMinDistance = lastKnownPointIndex;
+				double minDistance = Int32.MaxValue;
+
+				for (int x = lastKnownPointIndex; x < routePoints.Count(); x++)
+				{
+					if (x % N == 0 && routePoints[x].Height != null && routePoints[x].Height > 0)
+					{
+						double distance = GeographicLocation.GetDistance(routePoints[x].Latitude, routePoints[x].Longitude, CurrentPosition.Latitude, CurrentPosition.Longitude);
+
+						if (distance < minDistance)
+						{
+							minDistance = distance;
+							indexMinDistance = x / N;
+						}
+					}
+				}
+
+				// The search stores x / N, a chart index, which lines up with RouteChartPoints
+				// only while chart points are every N-th raw point; min and max points added off
+				// that grid shift later indexes. A match must also be under 100 distance units
+				// away.
+				if (RouteChartPoints.Count > indexMinDistance && minDistance < 100.0)
+				{
+					lastKnownPointIndex = indexMinDistance;
+					return RouteChartPoints[indexMinDistance];
+				}
+				else
+				{
+					return null;
+				}
+			}
+			catch (Exception e)
+			{
+				Logger.Instance.Error(e, "Exception occured calculateing route chart data");
+				return null;
+			}
+		}
+
+		/// <remarks>
+		/// We wont do this in parellel with "LoadRoutePoints" or it will get inconsistent result
+		/// </remarks>
+		private void LoadRouteChartPoints()
+		{
+			if (Route == null || Route.RoutePoints == null)
+			{
+				return;
+			}
+
+			// height already calculated
+			if (RouteChartPoints?.Count() > 0)
+			{
+				return;
+			}
+
+			try
+			{
+				// length of track at any part of measuring
+				int distanceCount = 0;
+
+				// chart items that will be bound
+				List<ChartPoint> chartPoints = new List<ChartPoint>();
+
+				// route points with a known height
+				List<RoutePoint> points = Route.RoutePoints.Where(x => x.Height != null && x.Height != 0).ToList();
+
+				// min height on route
+				int? minHeight = points.Min(x => x.Height);
+
+				// max height on route
+				int? maxHeight = points.Max(x => x.Height);
+				ChartPoint minMarker = null;
+				ChartPoint maxMarker = null;
+
+				for (int index = 0; index < points.Count; index++)
+				{
+					RoutePoint point = points[index];
+					// Distance is summed over filtered points only, so distances of points with
+					// unknown or zero height are not counted.
+					distanceCount += point.Distance ?? 0; // add every distance from before
+
+					// skip height due to performance
+					// don't skip min and max point
+					if (index % N != 0 && point.Height != minHeight && point.Height != maxHeight)
+					{
+						continue;
+					}
+
+					// create chart point cont, height
+					var chartPoint = new ChartPoint(distanceCount, point.Height.Value);
+					chartPoints.Add(chartPoint);
+
+					// add min max markers
+					// min
+					if (minMarker == null && point.Height == minHeight)
+					{
+						minMarker = chartPoint;
+					}
+					// max
+					if (maxMarker == null && point.Height == maxHeight)
+					{
+						maxMarker = chartPoint;
+					}
+				}
+
+				// set chart points
+				RouteChartPoints = chartPoints;
+				// min max marker points
+				if (minMarker != null && maxMarker != null)
+				{
+					RouteChartMarkers = new List<ChartPoint>() { minMarker, maxMarker };
+				}
+			}
+			catch (Exception e)
+			{
+				Logger.Instance.Error(e, "Exception occured calculateing route chart data");
+			}
+		}
+
+		private async Task LoadRoutePois()
+		{
+			// no route set
+			if (Route == null)
+			{
+				return;
+			}
+
+			try
+			{
+				var lstPois = await _poiRepository.GetRoutePois(RegionId.Value, Route.RouteId);
+				if (lstPois != null)
+				{
+					RoutePois = new ObservableRangeCollection<Poi>(lstPois);
+				}
+			}
+			catch (Exception e)
+			{
+				Logger.Instance.Error(e, "Exception occured while getting route pois on route map page");
+			}
+		}
+
+		#endregion empty result API fetching
+
+		#region translate
+
+		public async Task Translate()
+		{
+			try
+			{
+				// Nothing to translate when the content language already matches the current UI
+				// language.
+				if (CurrentTwoLetterISOLanguageName == Translator.Instance.GetCurrentLangId())
+				{
+					return;
+				}
+
+				// Language id 1 is used for "hr", 2 for every other language.
+				int currentLanguageId = Translator.Instance.GetCurrentLangId() == "hr" ? 1 : 2;
+
+				if (RoutePois != null)
+				{
+					var poi_i18nDictionary = await _poi_i18nRepository.GetTranslations(RoutePois.Select(x => x.PoiId), currentLanguageId);
+
+					foreach (var poi in RoutePois)
+					{
+						if (poi == null)
+						{
+							continue;
+						}
+
+						var poi_i18n = poi_i18nDictionary.ContainsKey(poi.PoiId) ? poi_i18nDictionary[poi.PoiId] : null;
+
+						if (poi_i18n != null)
+						{
+							// Empty translations keep the existing text instead of blanking it.
+							poi.PoiName = String.IsNullOrEmpty(poi_i18n.Name) ? poi.PoiName : poi_i18n.Name;
+							poi.PoiDescription = String.IsNullOrEmpty(poi_i18n.Description) ? poi.PoiDescription : poi_i18n.Description;
+						}
+					}
+
+					return;
+				}
+			}
+			catch (Exception e)
+			{
+				Logger.Instance.Error(e, "Exception occured while translateing route pois data");
+			}
+		}
+
+		#endregion translate
+
+		#endregion methods
+	}
+}
