@@ -1,0 +1,8 @@
+using NorneVia.Common.Abstractions;
+
+namespace NorneVia.Common.ModelContracts
+{
+    public interface IRoutePoint : ISyncableObject
+    {
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace NorneVia.Tests
+{
+    /// <summary>
+    /// The API stand-in on loopback, serving a temporary copy of the sample data (or an empty
+    /// folder); the data folder can be changed by a test.
+    /// </summary>
+    public sealed class ApiStandIn : IDisposable
+    {
+        readonly WebApplication _app;
+        public string DataFolder { get; }
+        public string Url { get; }
+
+        public ApiStandIn(bool withSampleData = true)
+        {
+            DataFolder = Directory.CreateTempSubdirectory("nornevia-api").FullName;
+            if (withSampleData)
+            {
+                foreach (var file in Directory.GetFiles(SampleData))
+                {
+                    File.Copy(file, Path.Combine(DataFolder, Path.GetFileName(file)));
+                }
+            }
+            _app = ApiServer.ApiServer.Create(new[] { "--urls", "http://127.0.0.1:0", "--data", DataFolder });
+            _app.StartAsync().GetAwaiter().GetResult();
+            Url = _app.Urls.First() + "/";
+        }
+
+        public static string SampleData => Path.Combine(AppContext.BaseDirectory, "sample-data");
+
+        public string Read(string file) => File.Exists(Path.Combine(DataFolder, file)) ? File.ReadAllText(Path.Combine(DataFolder, file)) : "";
+
+        public void Write(string file, string text) => File.WriteAllText(Path.Combine(DataFolder, file), text);
+
+        public void Dispose()
+        {
+            _app.StopAsync().GetAwaiter().GetResult();
+            Directory.Delete(DataFolder, true);
+        }
+    }
+}
