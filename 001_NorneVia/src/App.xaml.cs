@@ -8,7 +8,7 @@ using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 using Prism;
 using Prism.Ioc;
-using NorneVia.Areas.Main.Pages;
+using NorneVia.Views;
 using NorneVia.Data.Abstractions.RepositoryInterfaces;
 using NorneVia.Data.SqLiteRepositories;
 using NorneVia.DeviceManagers;
@@ -96,6 +96,41 @@ namespace NorneVia
             {
                 Helpers.Logger.Instance.Error(ex.Message.ToString());
             }
+        }
+
+        /// <summary>
+        /// Registers the repositories, the web-API client, the sync, the app's services and every
+        /// page reachable by navigation; the platform's own services are registered before this.
+        /// </summary>
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            RegisterDataRepositories(containerRegistry);
+            containerRegistry.Register<IMapTileRepository, MapTileSQLiteRepository>();
+
+            containerRegistry.RegisterInstance<ICBRService>(new WELRORELService(Settings.AppCustomerId, Settings.RestApiKey, Logger.Instance));
+            containerRegistry.RegisterSingleton<APIService.SyncManager>();
+            containerRegistry.RegisterSingleton<IServiceLocator, ServiceLocator>();
+            containerRegistry.RegisterSingleton<ILocationTracker, LocationTracker>();
+
+            containerRegistry.RegisterForNavigation<Xamarin.Forms.NavigationPage>();
+            containerRegistry.RegisterForNavigation<RegionsPage>();
+            containerRegistry.RegisterForNavigation<RoutesPage>();
+            containerRegistry.RegisterForNavigation<RouteDetailsPage>();
+            containerRegistry.RegisterForNavigation<RoutePoisPage>();
+            containerRegistry.RegisterForNavigation<PoiDetailsPage>();
+            containerRegistry.RegisterForNavigation<RouteMapPage>();
+            containerRegistry.RegisterForNavigation<RouteMapLayersPage>();
+            containerRegistry.RegisterForNavigation<FilterPage>();
+            containerRegistry.RegisterForNavigation<PhotosPage>();
+            containerRegistry.RegisterForNavigation<NewsFeedPage>();
+            containerRegistry.RegisterForNavigation<NewsFeedDetailsPage>();
+            containerRegistry.RegisterForNavigation<WelrorelAdsPage>();
+            containerRegistry.RegisterForNavigation<WelrorelAdDetailsPage>();
+            containerRegistry.RegisterForNavigation<WelrorelWebPage>();
+            containerRegistry.RegisterForNavigation<SafetyPage>();
+            containerRegistry.RegisterForNavigation<AboutPage>();
+            containerRegistry.RegisterForNavigation<LogMessagesPage>();
+            containerRegistry.RegisterForNavigation<MainMenuPage>();
         }
 
         /// <summary>

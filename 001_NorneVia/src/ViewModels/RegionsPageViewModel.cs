@@ -8,6 +8,7 @@ using Prism.Events;
 using Prism.Navigation;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Region = NorneVia.Models.Region;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,6 @@ using NorneVia.Data.Abstractions.RepositoryInterfaces;
 using NorneVia.Models;
 using NorneVia.Services;
 using System.Collections.Generic;
-using NorneVia.Models.Dto;
 using Xamarin.Forms.Maps;
 
 namespace NorneVia.ViewModels

@@ -159,7 +159,8 @@ namespace NorneVia.ViewModels {
                     MainImage = welrorelAd.MainImage,
                     DetailsImage = welrorelAd.MainImage,
                     PoiName = welrorelAd.Title,
-                    PoiDescription = welrorelAd.Description
+                    PoiDescription = welrorelAd.Description,
+                    PoiTypes = new List<int>()
                 });
             }
 

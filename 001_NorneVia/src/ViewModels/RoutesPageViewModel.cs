@@ -16,6 +16,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Region = NorneVia.Models.Region;
 
 namespace NorneVia.ViewModels
 {

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Region = NorneVia.Models.Region;
 using Xamarin.Forms.Xaml;
 
 namespace NorneVia.Views

@@ -9,6 +9,7 @@ using NorneVia.ViewControls;
 
 namespace NorneVia.Views
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RouteDetailsPage : ContentPage
     {
         RouteDetailsPageViewModel _routeDetailsPageViewModel;

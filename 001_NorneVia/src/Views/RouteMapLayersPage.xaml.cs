@@ -1,4 +1,3 @@
-using NorneVia.Common.Resources;
 using NorneVia.Models;
 using NorneVia.ViewModels;
 using Xamarin.Forms;

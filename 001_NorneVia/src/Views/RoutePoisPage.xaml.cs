@@ -97,10 +97,10 @@ namespace NorneVia.Views
 
         #region Event handlers
 
-        private void FilterPois_Tapped(object sender, TappedEventArgs e)
+        private void FilterPois_Tapped(object sender, EventArgs e)
         {
             var filter = sender as CachedImage;
-            var filterId = e?.Parameter?.ToString();
+            var filterId = (e as TappedEventArgs)?.Parameter?.ToString();
 
             // Reset all filters
             if (filterId != null && filter != null)

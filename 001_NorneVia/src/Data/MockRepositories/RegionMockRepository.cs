@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using NorneVia.Common;
 using NorneVia.Data.Abstractions.RepositoryInterfaces;
 using NorneVia.Models;
 

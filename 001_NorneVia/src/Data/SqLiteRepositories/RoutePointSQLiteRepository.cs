@@ -1,4 +1,3 @@
-using NorneVia.Common.Enum;
 using NorneVia.Data.Abstractions;
 using NorneVia.Data.Abstractions.RepositoryInterfaces;
 using NorneVia.DeviceManagers;
