@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Xunit;
@@ -39,6 +40,18 @@ namespace NorneVia.Tests
         public string Read(string file) => File.Exists(Path.Combine(DataFolder, file)) ? File.ReadAllText(Path.Combine(DataFolder, file)) : "";
 
         public void Write(string file, string text) => File.WriteAllText(Path.Combine(DataFolder, file), text);
+
+        /// <summary>
+        /// Changes the rows served under an endpoint name.
+        /// </summary>
+        public void Edit(string name, Action<JsonArray> edit)
+        {
+            var rows = JsonNode.Parse(Read(name + ".json")).AsArray();
+            edit(rows);
+            Write(name + ".json", rows.ToJsonString());
+        }
+
+        public static JsonObject Row(JsonArray rows, string key, int id) => rows.Select(r => r.AsObject()).First(r => (int)r[key] == id);
 
         public void Dispose()
         {
