@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.Gms.Maps;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(NorneVia.ViewControls.Tordenia.CustomMap.TordeniaCustomMap), typeof(NorneVia.Droid.Renderers.CustomMapRenderer))]
+
 namespace NorneVia.Droid.Renderers
 {
 	/// <summary>
