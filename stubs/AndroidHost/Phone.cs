@@ -47,7 +47,8 @@ namespace NorneVia.AndroidHost
         /// </summary>
         public void Start()
         {
-            Directory.CreateDirectory(_home);
+            // The app's files folder, where .NET looks for the user's documents.
+            Directory.CreateDirectory(Path.Combine(_home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", _home);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(_home, ".local", "share"));
             var api = Environment.GetEnvironmentVariable("NORNEVIA_API_URL");
@@ -231,7 +232,7 @@ namespace NorneVia.AndroidHost
                     {
                         int row = i;
                         var cell = cells[row];
-                        text.AppendLine($"{indent}{Tappable(() => list.NotifyRowTapped(row, cell))}row:");
+                        text.AppendLine($"{indent}{Tappable(() => list.NotifyRowTapped(row, cell))}row: {FirstText((cell as ViewCell)?.View)}");
                         if (cell is ViewCell viewCell)
                         {
                             Write(viewCell.View, text, indent + "  ");
@@ -253,6 +254,10 @@ namespace NorneVia.AndroidHost
                     WriteMap(map, text, indent);
                     return;
             }
+            if (line == null && number != "")
+            {
+                line = FirstText(element);
+            }
             if (line != null || number != "")
             {
                 text.AppendLine(indent + number + line?.Replace("\n", "\n" + indent + "  "));
@@ -261,6 +266,22 @@ namespace NorneVia.AndroidHost
             {
                 Write(child, text, indent);
             }
+        }
+
+        /// <summary>
+        /// The first visible text inside an element, on one line: what a tappable area shows.
+        /// </summary>
+        static string FirstText(Element element)
+        {
+            if (element == null || element is VisualElement visual && !visual.IsVisible)
+            {
+                return null;
+            }
+            if (element is Label label && !string.IsNullOrWhiteSpace(label.Text ?? label.FormattedText?.ToString()))
+            {
+                return (label.Text ?? label.FormattedText.ToString()).Replace('\n', ' ').Trim();
+            }
+            return ((IElementController)element).LogicalChildren.Select(FirstText).FirstOrDefault(t => t != null);
         }
 
         static string Describe(ImageSource source)

@@ -25,7 +25,7 @@ namespace NorneVia.Tests
 
         public TestDatabase()
         {
-            File.Copy(Path.Combine(AppContext.BaseDirectory, "NorneVia.db"), GetDatabasePath());
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "Resources", "raw", "NorneVia.db"), GetDatabasePath());
             CloseConnections();
             foreach (var repository in typeof(SQLiteDataRepositoryBase<>).Assembly.GetTypes().Where(t => !t.IsAbstract && t.Namespace == typeof(RegionSQLiteRepository).Namespace))
             {
