@@ -256,7 +256,7 @@ namespace NorneVia.AndroidHost
             }
             if (line == null && number != "")
             {
-                line = FirstText(element);
+                line = FirstText(element) ?? Descendants(element).OfType<CachedImage>().Where(i => i.IsVisible).Select(i => "image: " + Describe(i.Source)).FirstOrDefault();
             }
             if (line != null || number != "")
             {
