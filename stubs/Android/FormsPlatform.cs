@@ -96,6 +96,11 @@ namespace Xamarin.Forms.Platform.Android
         static int _mainThread = Thread.CurrentThread.ManagedThreadId;
 
         public static List<Uri> OpenedUris { get; } = new List<Uri>();
+
+        /// <summary>
+        /// True while an animation runs.
+        /// </summary>
+        public static bool Animating { get; private set; }
         public static List<AlertArguments> Alerts { get; } = new List<AlertArguments>();
 
         public AndroidPlatformServices()
@@ -227,11 +232,13 @@ namespace Xamarin.Forms.Platform.Android
 
             protected override void EnableTimer()
             {
+                Animating = true;
                 _timer = new Timer(_ => FrameQueue.Enqueue(() => SendSignals()), null, 0, 16);
             }
 
             protected override void DisableTimer()
             {
+                Animating = false;
                 _timer?.Dispose();
                 _timer = null;
             }

@@ -16,9 +16,12 @@ namespace Android.Gms.Maps
     {
         internal GoogleMap Map { get; } = new GoogleMap();
 
+        /// <summary>
+        /// The map is handed over on the main thread once the caller has returned, as on a phone.
+        /// </summary>
         public void GetMapAsync(IOnMapReadyCallback callback)
         {
-            callback.OnMapReady(Map);
+            Xamarin.Forms.Device.BeginInvokeOnMainThread(() => callback.OnMapReady(Map));
         }
     }
 
@@ -72,9 +75,10 @@ namespace Android.Gms.Maps
         public void SetInfoWindowAdapter(IInfoWindowAdapter adapter) => InfoWindowAdapter = adapter;
 
         /// <summary>
-        /// The map has nothing to download here, so it is loaded at once.
+        /// The map has nothing to download here, so it is loaded on the next turn of the main
+        /// thread.
         /// </summary>
-        public void SetOnMapLoadedCallback(IOnMapLoadedCallback callback) => callback?.OnMapLoaded();
+        public void SetOnMapLoadedCallback(IOnMapLoadedCallback callback) => Xamarin.Forms.Device.BeginInvokeOnMainThread(() => callback?.OnMapLoaded());
 
         public Polyline AddPolyline(PolylineOptions options)
         {

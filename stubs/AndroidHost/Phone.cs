@@ -102,7 +102,7 @@ namespace NorneVia.AndroidHost
             var limit = Stopwatch.StartNew();
             while (limit.Elapsed < TimeSpan.FromSeconds(60))
             {
-                if (AndroidPlatformServices.RunMainThreadQueue() | ShowPage())
+                if (AndroidPlatformServices.RunMainThreadQueue() | ShowPage() || AndroidPlatformServices.Animating)
                 {
                     idle.Restart();
                 }
@@ -232,7 +232,7 @@ namespace NorneVia.AndroidHost
                     {
                         int row = i;
                         var cell = cells[row];
-                        text.AppendLine($"{indent}{Tappable(() => list.NotifyRowTapped(row, cell))}row: {FirstText((cell as ViewCell)?.View)}");
+                        text.AppendLine($"{indent}{Tappable(() => list.NotifyRowTapped(row, cell))}row: {string.Join(" ", Descendants((cell as ViewCell)?.View ?? (Element)cell).OfType<Label>().Where(l => l.IsVisible).Select(l => FirstText(l)).Where(t => t != null))}");
                         if (cell is ViewCell viewCell)
                         {
                             Write(viewCell.View, text, indent + "  ");

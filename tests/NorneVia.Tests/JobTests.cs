@@ -164,9 +164,58 @@ namespace NorneVia.Tests
             Assert.Contains("Old lighthouse", Screen);
             Assert.Contains("Harbour pizza", Screen);
 
-            _phone.Tap("images.bikeroutes.example/9.jpg");
+            _phone.Tap("Harbour pizza");
+            Assert.Contains("opened: https://pizza.example/", Screen);
+            Assert.Contains("\"AdId\":4", _api.Read("welrorelAdLog.log"));
+
+            _phone.Tap("map.png");
+            Assert.StartsWith("== RouteMapPage", Screen);
+            Assert.Contains("map (Street) at 45.304, 14.406", Screen);
+        }
+
+        [Fact]
+        public void Poi_details_show_the_poi_its_photos_and_its_place_on_the_route_map()
+        {
+            OpenRoute("Coast", "Lighthouse loop");
+            _phone.Tap("] POI");
+            _phone.Tap("Old lighthouse");
             Assert.StartsWith("== PoiDetailsPage", Screen);
             Assert.Contains("web: <p>About Old lighthouse</p>", Screen);
+
+            _phone.Tap("images.png");
+            Assert.StartsWith("== PhotosPage", Screen);
+            Assert.Contains("image: https://images.bikeroutes.example/11.jpg", Screen);
+
+            _phone.Type("back");
+            _phone.Tap("goToMap.png");
+            Assert.StartsWith("== RouteMapPage", Screen);
+            Assert.Contains("marker: Old lighthouse", Screen);
+        }
+
+        [Fact]
+        public void The_route_map_shows_the_route_its_pois_the_position_chart_and_layers()
+        {
+            OpenRoute("Coast", "Lighthouse loop");
+            _phone.Tap("] POI");
+            _phone.Tap("map.png");
+            Assert.Contains("] polyline pl0: 10 points", Screen);
+
+            _phone.Tap("marker: Bike shop");
+            _phone.Tap("info window: Bike shop");
+            Assert.StartsWith("== PoiDetailsPage", Screen);
+            Assert.Contains("Bike shop", Screen);
+
+            _phone.Type("back");
+            _phone.Type("gps 45.3 14.4");
+            Assert.Contains("map (Street) at 45.3, 14.4", Screen);
+            _phone.Tap("arrow_up.png");
+            Assert.Contains("chart points: 5, 118, 118, 5", Screen);
+            Assert.Contains("chart markers: 5, 118, 5", Screen);
+
+            _phone.Tap("layer.png");
+            Assert.StartsWith("== RouteMapLayersPage", Screen);
+            _phone.Tap("Satellite");
+            Assert.Contains("map (Satellite)", Screen);
         }
     }
 }

@@ -45,14 +45,18 @@ namespace NorneVia.Tests
         }
 
         /// <summary>
-        /// Taps the first numbered thing on the screen whose line contains the text.
+        /// Taps the first numbered thing on the screen whose line, or the unnumbered line under it,
+        /// contains the text.
         /// </summary>
         public string Tap(string text)
         {
-            foreach (var line in Screen.Split('\n'))
+            var lines = Screen.Split('\n');
+            for (int i = 0; i < lines.Length; i++)
             {
+                var line = lines[i];
                 int end = line.IndexOf("] ");
-                if (line.TrimStart().StartsWith("[") && end > 0 && line.Contains(text))
+                bool next = i + 1 < lines.Length && !lines[i + 1].TrimStart().StartsWith("[") && lines[i + 1].Contains(text);
+                if (line.TrimStart().StartsWith("[") && end > 0 && (line.Contains(text) || next))
                 {
                     return Type("tap " + line.Substring(line.IndexOf('[') + 1, end - line.IndexOf('[') - 1));
                 }
