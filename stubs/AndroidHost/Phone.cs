@@ -56,6 +56,11 @@ namespace NorneVia.AndroidHost
             {
                 WelrorelApiSettings.RestApiUrl1 = api.EndsWith("/") ? api : api + "/";
             }
+            // What the user answers when the app asks for the location, and whether Android wants a
+            // rationale shown first.
+            var permissions = Plugin.Permissions.CrossPermissions.Current;
+            permissions.Answer = Environment.GetEnvironmentVariable("NORNEVIA_LOCATION_PERMISSION") == "denied" ? Plugin.Permissions.Abstractions.PermissionStatus.Denied : Plugin.Permissions.Abstractions.PermissionStatus.Granted;
+            permissions.ShouldShowRationale = Environment.GetEnvironmentVariable("NORNEVIA_LOCATION_RATIONALE") == "1";
             _activity = new MainActivity();
             _activity.Create(new Android.OS.Bundle());
             _activity.Start();
@@ -135,6 +140,12 @@ namespace NorneVia.AndroidHost
         bool ShowPage()
         {
             bool changed = false;
+            var main = Application.Current.MainPage;
+            // Every page on the stack has its platform, so its alerts are shown.
+            foreach (var stacked in new[] { main }.Concat(main.Navigation.ModalStack).Concat(main.Navigation.ModalStack.Concat(new[] { main }).OfType<NavigationPage>().SelectMany(n => n.Navigation.NavigationStack)))
+            {
+                stacked.IsPlatformEnabled = true;
+            }
             var page = Shown();
             if (page != _shown)
             {

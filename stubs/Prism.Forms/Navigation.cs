@@ -129,6 +129,11 @@ namespace Prism.Navigation
                 var current = Stack().LastOrDefault();
                 if (absolute || current == null)
                 {
+                    // A new root leaves no modal page over it.
+                    while (Application.Current.MainPage?.Navigation.ModalStack.Count > 0)
+                    {
+                        await Application.Current.MainPage.Navigation.PopModalAsync();
+                    }
                     Application.Current.MainPage = page;
                 }
                 else if (current is NavigationPage host && useModalNavigation != true)

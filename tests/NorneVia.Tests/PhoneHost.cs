@@ -16,7 +16,7 @@ namespace NorneVia.Tests
         readonly Process _process;
         readonly string _home = Directory.CreateTempSubdirectory("nornevia-phone").FullName;
 
-        public PhoneHost(ApiStandIn api)
+        public PhoneHost(ApiStandIn api, params (string Name, string Value)[] settings)
         {
             // The host is built beside the tests, in the same configuration.
             var configuration = Path.GetFileName(Path.GetDirectoryName(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)));
@@ -29,6 +29,10 @@ namespace NorneVia.Tests
             };
             start.Environment["NORNEVIA_HOME"] = _home;
             start.Environment["NORNEVIA_API_URL"] = api.Url;
+            foreach (var (name, value) in settings)
+            {
+                start.Environment[name] = value;
+            }
             _process = Process.Start(start);
             Screen = ReadScreen();
         }
@@ -46,10 +50,14 @@ namespace NorneVia.Tests
 
         /// <summary>
         /// Taps the first numbered thing on the screen whose line, or the unnumbered line under it,
-        /// contains the text.
+        /// contains the text (ends with it, for a text ending in '$').
         /// </summary>
         public string Tap(string text)
         {
+            if (text.EndsWith("$"))
+            {
+                return Type("tap " + System.Text.RegularExpressions.Regex.Match(Screen, @"\[(\d+)[^\n]*" + System.Text.RegularExpressions.Regex.Escape(text.TrimEnd('$')) + "\n").Groups[1].Value);
+            }
             var lines = Screen.Split('\n');
             for (int i = 0; i < lines.Length; i++)
             {

@@ -58,8 +58,8 @@ namespace NorneVia.Tests
             var ads = _db.Repository<IWelrorelAdRepository>();
             var news = _db.Repository<INewsFeedRepository>();
 
-            Assert.Equal(new[] { 1, 2, 3, 4 }, (await ads.GetAllActiveAds()).Select(x => x.ID).OrderBy(x => x));
-            Assert.Equal(4, await ads.TotalAdsCount());
+            Assert.Equal(new[] { 1, 2, 3, 4, 6, 7 }, (await ads.GetAllActiveAds()).Select(x => x.ID).OrderBy(x => x));
+            Assert.Equal(6, await ads.TotalAdsCount());
             Assert.Equal(new[] { 2, 3 }, (await ads.GetAdsForPage(2)).Select(x => x.ID).OrderBy(x => x));
             Assert.Equal(new[] { 1, 2 }, (await news.GetActiveNewsFeed(5)).Select(x => x.NewsFeedID).OrderBy(x => x));
             Assert.Equal(2, await news.GetActiveNewsFeedCount(5));
