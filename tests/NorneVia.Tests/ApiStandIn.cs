@@ -39,6 +39,18 @@ namespace NorneVia.Tests
 
         public string Read(string file) => File.Exists(Path.Combine(DataFolder, file)) ? File.ReadAllText(Path.Combine(DataFolder, file)) : "";
 
+        /// <summary>
+        /// The file once it holds the text, or as it is after five seconds.
+        /// </summary>
+        public string ReadWhen(string file, string text)
+        {
+            for (int i = 0; i < 100 && !Read(file).Contains(text); i++)
+            {
+                System.Threading.Thread.Sleep(50);
+            }
+            return Read(file);
+        }
+
         public void Write(string file, string text) => File.WriteAllText(Path.Combine(DataFolder, file), text);
 
         /// <summary>

@@ -119,7 +119,7 @@ namespace NorneVia.Tests
             ad.WelrorelAd = new WelrorelAd { ID = 1 };
 
             map.Routes = new ObservableRangeCollection<Route> { Route(1, "Lighthouse loop"), Route(2, "Bay trail"), ad };
-            Pump(() => renderer.Map.Polylines.Count == 2);
+            Pump(() => renderer.Map?.Polylines.Count == 2);
             map.Routes.ReplaceRange(new[] { map.Routes[1] });
             Pump(() => renderer.Map.Polylines.Count == 1);
 

@@ -67,7 +67,7 @@ namespace NorneVia.Tests
             Before("] Spring race", "] Bay trail", Screen);
             Assert.Contains("12.4 km", Screen);
             Assert.Contains("image: https://images.bikeroutes.example/3.jpg", Screen);
-            Assert.Contains("\"AdId\":1", _api.Read("welrorelAdLog.log"));
+            Assert.Contains("\"AdId\":1", _api.ReadWhen("welrorelAdLog.log", "\"AdId\":1"));
         }
 
         [Fact]
@@ -86,7 +86,7 @@ namespace NorneVia.Tests
             _phone.Type("back");
             _phone.Tap("] Coast hotel");
             Assert.Contains("opened: https://hotel.example/", Screen);
-            Assert.Contains("\"AdId\":2", _api.Read("welrorelAdLog.log"));
+            Assert.Contains("\"AdId\":2", _api.ReadWhen("welrorelAdLog.log", "\"AdId\":2"));
 
             _phone.Tap("] Bay trail");
             Assert.StartsWith("== RouteDetailsPage", Screen);
@@ -166,7 +166,7 @@ namespace NorneVia.Tests
 
             _phone.Tap("Harbour pizza");
             Assert.Contains("opened: https://pizza.example/", Screen);
-            Assert.Contains("\"AdId\":4", _api.Read("welrorelAdLog.log"));
+            Assert.Contains("\"AdId\":4", _api.ReadWhen("welrorelAdLog.log", "\"AdId\":4"));
 
             _phone.Tap("map.png");
             Assert.StartsWith("== RouteMapPage", Screen);

@@ -188,9 +188,10 @@ namespace NorneVia.Tests
             {
                 _api.Write("route.json", "not json");
                 WelrorelApiSettings.RestApiUrl1 = _api.Url;
+                // A new run of the app, whatever the tests before it synced.
+                typeof(NorneVia.APIService.SyncManager).GetProperty("IsPartialSyncRequired").GetSetMethod(true).Invoke(null, new object[] { true });
                 var phone = new Phone(home);
                 phone.Start();
-                phone.Command("tap " + (phone.Screen().Split('\n').Length > 0 ? Number(phone.Screen(), "pull to refresh") : ""));
 
                 var screen = phone.Screen();
                 Assert.Matches(@"Used Memory:\n[\d.,]+/[\d.,]+ \([\d.,]+\)", screen);
