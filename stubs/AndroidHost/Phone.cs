@@ -64,7 +64,8 @@ namespace NorneVia.AndroidHost
             _activity = new MainActivity();
             _activity.Create(new Android.OS.Bundle());
             _activity.Start();
-            Settle();
+            // The first screen is the one after the first sync.
+            Settle(() => !SyncManager.IsPartialSyncRequired);
         }
 
         /// <summary>
@@ -99,9 +100,10 @@ namespace NorneVia.AndroidHost
         }
 
         /// <summary>
-        /// Runs the main thread until the app has had nothing to do for a while and no sync runs.
+        /// Runs the main thread until the app has had nothing to do for a while, no sync runs and
+        /// what the caller waits for has happened.
         /// </summary>
-        public void Settle()
+        public void Settle(Func<bool> done = null)
         {
             var idle = Stopwatch.StartNew();
             var limit = Stopwatch.StartNew();
@@ -111,7 +113,7 @@ namespace NorneVia.AndroidHost
                 {
                     idle.Restart();
                 }
-                else if (idle.ElapsedMilliseconds > 300 && SyncManager.IsSyncComplete)
+                else if (idle.ElapsedMilliseconds > 500 && SyncManager.IsSyncComplete && (done == null || done()))
                 {
                     return;
                 }

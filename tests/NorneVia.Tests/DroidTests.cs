@@ -61,6 +61,7 @@ namespace NorneVia.Tests
         [InlineData("in_ID", "id-ID")]
         [InlineData("gsw_CH", "de-CH")]
         [InlineData("ms_MY", "ms")]
+        [InlineData("xx_YY", "xx-YY")]
         public void Localize_maps_the_android_locale_to_a_dotnet_culture(string locale, string culture)
         {
             Java.Util.Locale.Default = new Java.Util.Locale(locale);
