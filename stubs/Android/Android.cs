@@ -73,11 +73,6 @@ namespace Android.Content.Res
             _resource = app?.GetTypes().FirstOrDefault(t => t.Name == "Resource" && t.GetNestedTypes().Any(n => n.Name == "Raw"));
         }
 
-        internal Resources(Type resource)
-        {
-            _resource = resource;
-        }
-
         public static string Folder => Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public Stream OpenRawResource(int id) => File.OpenRead(FileOf("Raw", "raw", id));

@@ -89,7 +89,7 @@ namespace Android.Gms.Maps
 
         public Marker AddMarker(MarkerOptions options)
         {
-            var marker = new Marker(this) { Position = options.Position, Title = options.Title, Snippet = options.Snippet, Alpha = options.Alpha };
+            var marker = new Marker(this) { Position = options.Position, Title = options.Title, Alpha = options.Alpha };
             Markers.Add(marker);
             return marker;
         }
@@ -196,13 +196,11 @@ namespace Android.Gms.Maps.Model
         internal float Alpha { get; private set; } = 1f;
         internal LatLng Position { get; private set; }
         internal string Title { get; private set; }
-        internal string Snippet { get; private set; }
 
         public MarkerOptions SetAlpha(float alpha) { Alpha = alpha; return this; }
         public MarkerOptions InfoWindowAnchor(float u, float v) => this;
         public MarkerOptions SetPosition(LatLng position) { Position = position; return this; }
         public MarkerOptions SetTitle(string title) { Title = title; return this; }
-        public MarkerOptions SetSnippet(string snippet) { Snippet = snippet; return this; }
     }
 
     public class Marker : Java.Lang.Object

@@ -200,7 +200,7 @@ namespace NorneVia.AndroidHost
 
         string Tappable(Action tap)
         {
-            _taps.Add(() => tap());
+            _taps.Add(tap);
             return $"[{_taps.Count}] ";
         }
 
