@@ -160,9 +160,15 @@ namespace NorneVia.Tests
             Assert.Contains("Harbour cafe", Screen);
             Assert.DoesNotContain("Old lighthouse", Screen);
 
-            _phone.Tap("RESTORANI_selected.png");
+            // Back from a POI brings back the default filter, with only its icon selected.
+            _phone.Tap("Harbour cafe");
+            _phone.Type("back");
             Assert.Contains("Old lighthouse", Screen);
-            Assert.Contains("Harbour pizza", Screen);
+            Assert.DoesNotContain("RESTORANI_selected.png", Screen);
+
+            _phone.Tap("SIGHTS_selected.png");
+            Assert.Contains("Harbour cafe", Screen);
+            Assert.Contains("image: https://images.bikeroutes.example/4.jpg\nHarbour pizza", Screen);
 
             _phone.Tap("Harbour pizza");
             Assert.Contains("opened: https://pizza.example/", Screen);
@@ -209,8 +215,13 @@ namespace NorneVia.Tests
             _phone.Type("gps 45.3 14.4");
             Assert.Contains("map (Street) at 45.3, 14.4", Screen);
             _phone.Tap("arrow_up.png");
-            Assert.Contains("chart points: 5, 118, 118, 5", Screen);
+            Assert.Contains("chart points: 5, 118, 112, 5", Screen);
             Assert.Contains("chart markers: 5, 118, 5", Screen);
+            // Further on, the rider's marker moves to the chart point of the nearest route point.
+            _phone.Type("gps 45.32 14.43");
+            _phone.Tap("arrow_up.png");
+            _phone.Tap("arrow_up.png");
+            Assert.Contains("chart markers: 5, 118, 112\n", Screen);
 
             _phone.Tap("layer.png");
             Assert.StartsWith("== RouteMapLayersPage", Screen);

@@ -31,6 +31,7 @@ namespace NorneVia.ViewModels
 		private MapLayerType _mapLayerType;
 		private List<ChartPoint> _routeChartPoints;
 		private List<ChartPoint> _routeChartMarkers;
+		private List<RoutePoint> _routeChartRoutePoints;
 
 		private ICommand _navigateToPoi;
 		private ICommand _selectMapLayer;
@@ -111,11 +112,10 @@ namespace NorneVia.ViewModels
 		public ICommand ToggleHeightChartCommand => _toggleHeightChart ?? (_toggleHeightChart = new DelegateCommand(OnToggleHeightChartCommand));
 
 		// other
-		private int lastKnownPointIndex = default(int);
+		private int lastKnownPointIndex = -1;
 
 		/// <summary>
-		/// Sampling step shared by chart building and position matching; both must use the same
-		/// value.
+		/// Sampling step of chart building; position matching searches the points it kept.
 		/// </summary>
 		private int N = 5; // desplay each N-th element only
 
@@ -298,16 +298,15 @@ namespace NorneVia.ViewModels
 		{
 			try
 			{
-				// Index 0 is treated as "no previous marker", so a marker placed on the first
-				// chart point is not removed before the next one is added.
-				ChartPoint lastChartPoint = (lastKnownPointIndex > 0) ? RouteChartPoints[lastKnownPointIndex] : null;
+				// -1 means "no previous marker"; the previous rider marker is the last one added.
+				ChartPoint lastChartPoint = (lastKnownPointIndex >= 0) ? RouteChartPoints[lastKnownPointIndex] : null;
 				ChartPoint newChartMarker = GetMyPositionOnRoute();
 
 				if (lastChartPoint != null)
 				{
 					if (RouteChartMarkers.Contains(lastChartPoint))
 					{
-						RouteChartMarkers.Remove(lastChartPoint);
+						RouteChartMarkers.RemoveAt(RouteChartMarkers.LastIndexOf(lastChartPoint));
 					}
 				}
 
@@ -344,30 +343,23 @@ namespace NorneVia.ViewModels
 					return null;
 				}
 
-				// The search resumes from lastKnownPointIndex, so the marker only moves forward
-				// along the route; it starts at the last chart index found, which is then used as
-				// a raw point index.
+				// The search over the route points the chart points were built from resumes at
+				// the last chart index found, so the marker only moves forward along the route.
 				int indexMinDistance = lastKnownPointIndex;
 				double minDistance = Int32.MaxValue;
 
-				for (int x = lastKnownPointIndex; x < routePoints.Count(); x++)
+				for (int x = Math.Max(lastKnownPointIndex, 0); x < _routeChartRoutePoints.Count; x++)
 				{
-					if (x % N == 0 && routePoints[x].Height != null && routePoints[x].Height > 0)
-					{
-						double distance = GeographicLocation.GetDistance(routePoints[x].Latitude, routePoints[x].Longitude, CurrentPosition.Latitude, CurrentPosition.Longitude);
+					double distance = GeographicLocation.GetDistance(_routeChartRoutePoints[x].Latitude, _routeChartRoutePoints[x].Longitude, CurrentPosition.Latitude, CurrentPosition.Longitude);
 
-						if (distance < minDistance)
-						{
-							minDistance = distance;
-							indexMinDistance = x / N;
-						}
+					if (distance < minDistance)
+					{
+						minDistance = distance;
+						indexMinDistance = x;
 					}
 				}
 
-				// The search stores x / N, a chart index, which lines up with RouteChartPoints
-				// only while chart points are every N-th raw point; min and max points added off
-				// that grid shift later indexes. A match must also be under 100 distance units
-				// away.
+				// A match must also be under 100 distance units away.
 				if (RouteChartPoints.Count > indexMinDistance && minDistance < 100.0)
 				{
 					lastKnownPointIndex = indexMinDistance;
@@ -408,6 +400,7 @@ namespace NorneVia.ViewModels
 
 				// chart items that will be bound
 				List<ChartPoint> chartPoints = new List<ChartPoint>();
+				_routeChartRoutePoints = new List<RoutePoint>();
 
 				// route points with a known height
 				List<RoutePoint> points = Route.RoutePoints.Where(x => x.Height != null && x.Height != 0).ToList();
@@ -437,6 +430,7 @@ namespace NorneVia.ViewModels
 					// create chart point cont, height
 					var chartPoint = new ChartPoint(distanceCount, point.Height.Value);
 					chartPoints.Add(chartPoint);
+					_routeChartRoutePoints.Add(point);
 
 					// add min max markers
 					// min

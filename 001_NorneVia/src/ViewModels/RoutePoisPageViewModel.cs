@@ -156,7 +156,6 @@ namespace NorneVia.ViewModels {
                     WelrorelAd = welrorelAd,
                     MainImageId = welrorelAd.ImageId,
                     DetailsImageId = welrorelAd.ImageId,
-                    MainImage = welrorelAd.MainImage,
                     DetailsImage = welrorelAd.MainImage,
                     PoiName = welrorelAd.Title,
                     PoiDescription = welrorelAd.Description,
@@ -259,8 +258,7 @@ namespace NorneVia.ViewModels {
             for(int i=0; i<this._allPois.Count; i++) {
                 var poi = this._allPois[i];
 
-                // Ads arrive with MainImage already set from the ad, so no second download happens
-                // for them.
+                // Ads get their image here too, from the ad's ImageId.
                 if(poi != null && poi.MainImageId.HasValue && poi.MainImage == null) {
                     try {
                         var image = await this._imageRepository.GetItem(poi.MainImageId.Value);

@@ -137,6 +137,7 @@ namespace NorneVia.Views
         {
             var vm = BindingContext as RoutePoisPageViewModel;
             selectedFilterId = vm?.DefaultFilterId;
+            ResetAllImageFilters();
 
             // Mark default filter icon as selected
             if (!string.IsNullOrWhiteSpace(selectedFilterId) && FilterImages.ContainsKey(selectedFilterId))
