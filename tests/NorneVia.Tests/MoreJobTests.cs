@@ -46,6 +46,7 @@ namespace NorneVia.Tests
             Assert.Contains("] Events", Screen);
             Assert.Contains("] Promotional ads", Screen);
             Assert.DoesNotContain("] All routes", Screen);
+            Assert.DoesNotContain("] Log", Screen);
             Assert.Contains("web: https://norne.example/partners", Phone.Tap("] Partners"));
             Phone.Type("back");
             Assert.Contains("web: https://norne.example/en/about-us", Phone.Tap("] About us"));
@@ -76,6 +77,13 @@ namespace NorneVia.Tests
 
             Assert.Contains("] Lighthouse loop (hr)", Screen);
             Assert.Contains("12,4 km", Screen);
+            Assert.Contains("] Filtriraj po duljini rute", Screen);
+
+            Phone.Tap("menu.png");
+            Phone.Tap("button: en");
+            Assert.Contains("] Home", Screen);
+            Phone.Tap("menu.png");
+            Assert.Contains("] Filter by route length", Screen);
         }
 
         [Fact]
