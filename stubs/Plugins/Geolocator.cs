@@ -1,5 +1,6 @@
 // Stand-in for Plugin.Geolocator (not served here): the device's position, which the phone
-// stand-in sets with SetPosition, and its listening state.
+// stand-in sets with SetPosition, and its listening state; with the location permission denied
+// (Permissions stand-in) it refuses as unauthorized.
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -46,10 +47,23 @@ namespace Plugin.Geolocator
             PositionError?.Invoke(this, new PositionErrorEventArgs(error));
         }
 
-        public Task<Position> GetLastKnownLocationAsync() => Task.FromResult(_position);
+        static void CheckPermission()
+        {
+            if (Permissions.CrossPermissions.Current.CheckPermissionStatusAsync(Permissions.Abstractions.Permission.Location).Result == Permissions.Abstractions.PermissionStatus.Denied)
+            {
+                throw new GeolocationException(GeolocationError.Unauthorized);
+            }
+        }
+
+        public Task<Position> GetLastKnownLocationAsync()
+        {
+            CheckPermission();
+            return Task.FromResult(_position);
+        }
 
         public Task<Position> GetPositionAsync(TimeSpan? timeout = null, CancellationToken? token = null, bool includeHeading = false)
         {
+            CheckPermission();
             if (_position == null)
             {
                 throw new GeolocationException(GeolocationError.PositionUnavailable);
@@ -59,6 +73,7 @@ namespace Plugin.Geolocator
 
         public Task<bool> StartListeningAsync(TimeSpan minimumTime, double minimumDistance, bool includeHeading = false, ListenerSettings listenerSettings = null)
         {
+            CheckPermission();
             IsListening = true;
             return Task.FromResult(true);
         }

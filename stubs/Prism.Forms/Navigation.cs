@@ -72,6 +72,7 @@ namespace Prism.Navigation
     internal class PageNavigationService : INavigationService
     {
         readonly Func<string, Page> _createPage;
+        bool _popping;
 
         public PageNavigationService(Func<string, Page> createPage)
         {
@@ -132,7 +133,7 @@ namespace Prism.Navigation
                     // A new root leaves no modal page over it.
                     while (Application.Current.MainPage?.Navigation.ModalStack.Count > 0)
                     {
-                        await Application.Current.MainPage.Navigation.PopModalAsync();
+                        await PopModalAsync();
                     }
                     Application.Current.MainPage = page;
                 }
@@ -173,7 +174,7 @@ namespace Prism.Navigation
             }
             else if (main.Navigation.ModalStack.Count > 0)
             {
-                await main.Navigation.PopModalAsync();
+                await PopModalAsync();
             }
             else
             {
@@ -181,6 +182,33 @@ namespace Prism.Navigation
             }
             OnNavigatedTo(Shown(), parameters);
             return new NavigationResult { Success = true };
+        }
+
+        async Task PopModalAsync()
+        {
+            _popping = true;
+            try
+            {
+                await Application.Current.MainPage.Navigation.PopModalAsync();
+            }
+            finally
+            {
+                _popping = false;
+            }
+        }
+
+        /// <summary>
+        /// A modal page popped by the device's back button rather than by this service: the page
+        /// left and the page shown again are told, as by GoBackAsync.
+        /// </summary>
+        internal void OnModalPopped(object sender, ModalPoppedEventArgs e)
+        {
+            if (!_popping)
+            {
+                var parameters = new NavigationParameters();
+                OnNavigatedFrom(e.Modal, parameters);
+                OnNavigatedTo(Shown(), parameters);
+            }
         }
 
         static IEnumerable<INavigationAware> Aware(Page page)

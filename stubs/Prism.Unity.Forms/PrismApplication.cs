@@ -23,7 +23,9 @@ namespace Prism.Unity
             container.RegisterInstance<IContainerProvider>(container);
             container.RegisterSingleton<IEventAggregator, EventAggregator>();
             container.RegisterSingleton<IPageDialogService, PageDialogService>();
-            container.RegisterInstance<INavigationService>(new PageNavigationService(container.ResolvePage));
+            var navigationService = new PageNavigationService(container.ResolvePage);
+            container.RegisterInstance<INavigationService>(navigationService);
+            ModalPopped += navigationService.OnModalPopped;
             ViewModelLocator.Resolve = container.Resolve;
             initializer?.RegisterTypes(container);
             RegisterTypes(container);

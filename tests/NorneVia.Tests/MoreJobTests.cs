@@ -72,6 +72,11 @@ namespace NorneVia.Tests
         {
             Phone.Tap("menu.png");
             Phone.Tap("button: hr");
+            // Back from a page the menu opened shows the menu again, translated anew.
+            Phone.Tap("] Partneri");
+            Phone.Type("back");
+            Assert.Contains("web: https://norne.example/hr/partneri", Phone.Tap("] Partneri"));
+            Phone.Type("back");
             Phone.Tap("menu.png");
             Phone.Tap("row: Coast");
 
@@ -148,6 +153,12 @@ namespace NorneVia.Tests
             Phone.Type("gps 45.4 14.5");
             Assert.Contains("45°24′0″N 14°30′0″E", Screen);
 
+            using (var refused = new PhoneHost(_api, ("NORNEVIA_LOCATION_PERMISSION", "denied")))
+            {
+                refused.Tap("menu.png");
+                refused.Tap("] Safety");
+                Assert.DoesNotContain("45°18′0″N", refused.Type("gps 45.3 14.4"));
+            }
         }
 
         [Fact]
