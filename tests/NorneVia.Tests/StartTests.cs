@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Xunit;
 
 namespace NorneVia.Tests
@@ -23,6 +24,24 @@ namespace NorneVia.Tests
                 Assert.StartsWith("== RoutesPage ==", phone.Screen);
                 Assert.Contains("Lighthouse loop", phone.Screen);
                 Assert.Contains("Cliff climb", phone.Screen);
+            }
+        }
+
+        [Fact]
+        public void A_first_start_without_the_web_API_offers_pull_to_refresh_which_lists_the_regions_once_it_answers()
+        {
+            using (var api = new ApiStandIn(withSampleData: false))
+            using (var phone = new PhoneHost(api))
+            {
+                Assert.Contains("] pull to refresh", phone.Screen);
+
+                foreach (var file in Directory.GetFiles(ApiStandIn.SampleData))
+                {
+                    File.Copy(file, Path.Combine(api.DataFolder, Path.GetFileName(file)));
+                }
+                phone.Tap("pull to refresh");
+
+                Assert.Contains("row: Coast", phone.Screen);
             }
         }
     }
