@@ -25,10 +25,7 @@ namespace NorneVia.Tests
             DataFolder = Directory.CreateTempSubdirectory("nornevia-api").FullName;
             if (withSampleData)
             {
-                foreach (var file in Directory.GetFiles(SampleData))
-                {
-                    File.Copy(file, Path.Combine(DataFolder, Path.GetFileName(file)));
-                }
+                CopySampleData();
             }
             _app = ApiServer.ApiServer.Create(new[] { "--urls", "http://127.0.0.1:0", "--data", DataFolder });
             _app.StartAsync().GetAwaiter().GetResult();
@@ -36,6 +33,17 @@ namespace NorneVia.Tests
         }
 
         public static string SampleData => Path.Combine(AppContext.BaseDirectory, "sample-data");
+
+        /// <summary>
+        /// Serves the sample data from now on.
+        /// </summary>
+        public void CopySampleData()
+        {
+            foreach (var file in Directory.GetFiles(SampleData))
+            {
+                File.Copy(file, Path.Combine(DataFolder, Path.GetFileName(file)));
+            }
+        }
 
         public string Read(string file) => File.Exists(Path.Combine(DataFolder, file)) ? File.ReadAllText(Path.Combine(DataFolder, file)) : "";
 

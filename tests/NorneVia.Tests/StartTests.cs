@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Xunit;
 
 namespace NorneVia.Tests
@@ -35,10 +34,7 @@ namespace NorneVia.Tests
             {
                 Assert.Contains("] pull to refresh", phone.Screen);
 
-                foreach (var file in Directory.GetFiles(ApiStandIn.SampleData))
-                {
-                    File.Copy(file, Path.Combine(api.DataFolder, Path.GetFileName(file)));
-                }
+                api.CopySampleData();
                 phone.Tap("pull to refresh");
 
                 Assert.Contains("row: Coast", phone.Screen);
