@@ -4,6 +4,7 @@ using NorneVia.Services.Entities;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -93,9 +94,9 @@ namespace NorneVia.Services
         {
             string uri = string.Format("{0}?customerId={1}", apiUrl, _customerId);
 
-            // Seconds precision with no time zone, for example 2020-03-05T14:07:09; the value is
-            // sent as-is, without conversion to UTC.
-            uri = lastModifiedDT != null ? string.Format("{0}&dateTimeModified={1}", uri, lastModifiedDT.Value.ToString("yyyy-MM-ddTHH:mm:ss")) : uri;
+            // Seconds precision with no time zone, for example 2020-03-05T14:07:09, in the invariant
+            // culture's calendar and separators; the value is sent as-is, without conversion to UTC.
+            uri = lastModifiedDT != null ? string.Format("{0}&dateTimeModified={1}", uri, lastModifiedDT.Value.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture)) : uri;
 
             return await TryGetData<T>(uri).ConfigureAwait(false);
         }

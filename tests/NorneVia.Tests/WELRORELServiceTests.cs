@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -63,10 +64,16 @@ namespace NorneVia.Tests
 
             var all = await service.GetDataAsync<Row>("api/rows", null);
             var since = await service.GetDataAsync<Row>("api/rows", new DateTime(2024, 2, 1, 12, 0, 0));
+            // A device culture with another calendar (year 2567) or time separator sends the same date.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            var sinceOnThaiDevice = await service.GetDataAsync<Row>("api/rows", new DateTime(2024, 2, 1, 12, 0, 0));
+            CultureInfo.CurrentCulture = culture;
 
             Assert.Equal(new[] { 1, 3 }, all.Select(x => x.ID));
             Assert.Equal(new[] { 3 }, since.Select(x => x.ID));
             Assert.Equal(3, since[0].RowState);
+            Assert.Equal(new[] { 3 }, sinceOnThaiDevice.Select(x => x.ID));
         }
 
         [Fact]
