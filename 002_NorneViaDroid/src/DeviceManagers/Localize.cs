@@ -13,7 +13,7 @@ namespace NorneVia.Droid.DeviceManagers
     {
         private static readonly object _lock = new object();
         /// <summary>
-        /// A cache keyed by Android locale; lookups run without the lock, and only adds are locked.
+        /// A cache keyed by Android locale; lookups and adds both take the lock.
         /// </summary>
         public static Dictionary<Locale, CultureInfo> AndroidDotnetLang = new Dictionary<Locale, CultureInfo>();
 
@@ -28,9 +28,12 @@ namespace NorneVia.Droid.DeviceManagers
             CultureInfo culture = null;
             string netLanguage = "en";
             var androidLocale = Locale.Default;
-            if (AndroidDotnetLang.TryGetValue(androidLocale, out culture))
+            lock (_lock)
             {
-                return culture;
+                if (AndroidDotnetLang.TryGetValue(androidLocale, out culture))
+                {
+                    return culture;
+                }
             }
             // Android writes locales as en_US, while .NET expects en-US.
             netLanguage = AndroidToDotnetLanguage(androidLocale.ToString().Replace("_", "-"));

@@ -37,8 +37,7 @@ namespace NorneVia.Droid.Renderers
 			{
 				if (_customMap.Pins != null)
 					((global::System.Collections.ObjectModel.ObservableCollection<Xamarin.Forms.Maps.Pin>)_customMap.Pins).CollectionChanged -= OnPinCollectionChanged;
-				if (_customMap.Routes != null)
-					_customMap.RoutesChanged -= OnRoutesChanged;    
+				_customMap.RoutesChanged -= OnRoutesChanged;
 			}
 
 			_customMap = null;
@@ -85,6 +84,8 @@ namespace NorneVia.Droid.Renderers
 					NativeMap.MarkerClick -= HandleMarkerClick;
 					NativeMap.PolylineClick -= OnPolylineClick;
 				}
+				// The map handed over for the new element is wired up again.
+				_nativeMap = null;
 			}
 
 			if (e.NewElement != null)
@@ -108,8 +109,8 @@ namespace NorneVia.Droid.Renderers
 
 		protected override void OnMapReady(GoogleMap googleMap)
 		{
-			// Only the first ready map is wired up, so the event handlers are never attached
-			// twice.
+			// Only the first ready map for an element is wired up, so the event handlers are never
+			// attached twice.
 			if (_nativeMap != null) { return; }
 
 			NativeMap = googleMap;
@@ -218,19 +219,30 @@ namespace NorneVia.Droid.Renderers
 			{
 				cancellationTokenSource.Cancel();
 			}
+			var tokenSource = new System.Threading.CancellationTokenSource();
+			cancellationTokenSource = tokenSource;
 			try
 			{
-				using (cancellationTokenSource = new System.Threading.CancellationTokenSource())
+				using (tokenSource)
 				{
-					await DrawPolylines(cancellationTokenSource.Token);
+					await DrawPolylines(tokenSource.Token);
 				}
 			}
-			catch (System.Exception)
+			catch (System.OperationCanceledException)
 			{
+			}
+			catch (System.Exception ex)
+			{
+				NorneVia.Helpers.Logger.Instance.Error(ex, "Exception occured while drawing route polylines");
 			}
 			finally
 			{
-				cancellationTokenSource = null;
+				// Only the redraw that still owns the source clears it, so a newer redraw stays
+				// cancellable.
+				if (cancellationTokenSource == tokenSource)
+				{
+					cancellationTokenSource = null;
+				}
 			}
 		}
 
@@ -268,8 +280,8 @@ namespace NorneVia.Droid.Renderers
 			{
 				for (int i = 0; i < _customMap.Routes.Count(); i++)
 				{
-					// Cancellation is checked only between routes; the exception is swallowed by
-					// the caller.
+					// Cancellation is checked only between routes; the caller drops it quietly
+					// and logs any other error.
 					if (cancellationToken.IsCancellationRequested)
 					{
 						throw new System.Threading.Tasks.TaskCanceledException();
