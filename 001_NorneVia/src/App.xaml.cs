@@ -58,24 +58,26 @@ namespace NorneVia
 
             // Culture is read from the device only on iOS and Android. Other platforms keep the
             // default resource culture.
+            ILocalize localize = null;
             try
             {
                 //Current culture:
                 if (Device.RuntimePlatform == "iOS" || Device.RuntimePlatform == "Android")
                 {
-                    CultureInfo culture = PrismContainer.Resolve<ILocalize>().GetCurrentCultureInfo();
+                    localize = PrismContainer.Resolve<ILocalize>();
+                    CultureInfo culture = localize.GetCurrentCultureInfo();
 
                     AppRes.Culture = culture;
-                    Container.Resolve<ILocalize>().SetLocale(culture);
+                    localize.SetLocale(culture);
                 }
             }
             catch
             {
                 // If resolving or reading the device culture throws, Croatian is used as the
-                // fallback language.
+                // fallback language; the locale is set only through a service that resolved.
                 CultureInfo culture = new CultureInfo("hr");
                 AppRes.Culture = culture;
-                Container.Resolve<ILocalize>().SetLocale(culture);
+                localize?.SetLocale(culture);
             }
 
             try
@@ -134,8 +136,9 @@ namespace NorneVia
         }
 
         /// <summary>
-        /// These are transient registrations, so each resolve returns a new repository instance.
-        /// User route data is stored in files, while everything else uses SQLite.
+        /// These are transient registrations, so each resolve returns a new repository instance,
+        /// except user route data: it is stored in one file and kept in memory, so every caller
+        /// shares one instance. Everything else uses SQLite.
         /// </summary>
         private void RegisterDataRepositories(IContainerRegistry containerRegistry)
         {
@@ -162,7 +165,7 @@ namespace NorneVia
             containerRegistry.Register<IPoi_i18nRepository, Poi_i18nSQLiteRepository>();
             containerRegistry.Register<INewsFeed_i18nRepository, NewsFeed_i18nSQLiteRepository>();
 
-            containerRegistry.Register<IUserRouteDataRepository, UserRouteDataFileRepo>();
+            containerRegistry.RegisterSingleton<IUserRouteDataRepository, UserRouteDataFileRepo>();
 
             containerRegistry.Register<ILogMessageRepository, LogMessageSQLiteRepository>();
             containerRegistry.Register<ICustomerRegionNewsFeedRepository, CustomerRegionNewsFeedSQLiteRepository>();
@@ -275,9 +278,9 @@ namespace NorneVia
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Logger.Instance.Error(ex, "Exception occured while handling a push notification");
             }
         }
 

@@ -47,8 +47,9 @@ namespace NorneVia.AndroidHost
         /// </summary>
         public void Start()
         {
-            // The app's files folder, where .NET looks for the user's documents.
+            // The app's files folders, where .NET looks for the user's documents and local data.
             Directory.CreateDirectory(Path.Combine(_home, "Documents"));
+            Directory.CreateDirectory(Path.Combine(_home, ".local", "share"));
             Environment.SetEnvironmentVariable("HOME", _home);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(_home, ".local", "share"));
             var api = Environment.GetEnvironmentVariable("NORNEVIA_API_URL");

@@ -47,10 +47,24 @@ namespace NorneVia.Tests
         public void Pull_to_refresh_runs_a_full_sync()
         {
             _api.Edit("region", rows => ApiStandIn.Row(rows, "RegionId", 2)["RegionTitle"] = "Green hills");
+            // Three ads for the regions page, the one that fits listed last.
+            _api.Edit("welrorelAd", rows =>
+            {
+                ApiStandIn.Row(rows, "ID", 1)["Index"] = 5;
+                ApiStandIn.Row(rows, "ID", 2)["Index"] = 5;
+                ApiStandIn.Row(rows, "ID", 3)["Index"] = 1;
+            });
+            _api.Edit("welrorelAdAppPage", rows =>
+            {
+                ApiStandIn.Row(rows, "ID", 2)["AppPageId"] = 1;
+                ApiStandIn.Row(rows, "ID", 3)["AppPageId"] = 1;
+            });
 
             _phone.Tap("pull to refresh");
 
-            Assert.Contains("row: Green hills", Screen);
+            Before("row: Coast", "row: Ride the lighthouse loop", Screen);
+            Before("row: Ride the lighthouse loop", "row: Green hills", Screen);
+            Assert.DoesNotContain("row: Bike rental", Screen);
         }
 
         [Fact]
@@ -226,7 +240,8 @@ namespace NorneVia.Tests
             _phone.Tap("layer.png");
             Assert.StartsWith("== RouteMapLayersPage", Screen);
             _phone.Tap("Satellite");
-            Assert.Contains("map (Satellite)", Screen);
+            // The map keeps the place it was showing.
+            Assert.Contains("map (Satellite) at 45.32, 14.43", Screen);
         }
     }
 }

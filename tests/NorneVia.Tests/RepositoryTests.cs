@@ -66,6 +66,9 @@ namespace NorneVia.Tests
             var featured = (await news.GetFeaturedNewsFeed(5, 1)).Single();
             Assert.Equal((1, 1), (featured.NewsFeedID, featured.FavoriteIndex.Value));
             Assert.Empty(await news.GetFeaturedNewsFeed(5, 2));
+            // Featured in a second region, the item is listed once for all regions.
+            await _db.Repository<ICustomerRegionNewsFeedRepository>().InsertOrReplaceItem(new CustomerRegionNewsFeed { ID = 9, CustomerId = 5, RegionId = 2, NewsFeedId = 1, IsFavorite = true, FavoriteIndex = 3 });
+            Assert.Equal(1, (await news.GetFeaturedNewsFeed(5, null)).Single().FavoriteIndex);
         }
 
         [Fact]

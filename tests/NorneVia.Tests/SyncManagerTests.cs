@@ -81,6 +81,8 @@ namespace NorneVia.Tests
             Assert.NotNull(await routes.GetItem(201));
             Assert.Null(await news.GetItem(1));
             Assert.NotNull(await news.GetItem(2));
+            Assert.Null(await _db.Repository<IPoiRepository>().GetItem(1));
+            Assert.NotNull(await _db.Repository<IPoiRepository>().GetItem(4));
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 namespace NorneVia.Helpers {
 	public class ServiceLocator: IServiceLocator {
 		private NorneVia.Models.Customer _customer;
+		private string _aboutUsURL, _partnersURL;
 		private Prism.Events.IEventAggregator _eventAggregator;
 		private NorneVia.Data.Abstractions.RepositoryInterfaces.ICustomerRepository _customerRepo;
 		private NorneVia.Data.Abstractions.RepositoryInterfaces.ICustomer_i18nRepository _customer_i18nRepo;
@@ -29,6 +30,8 @@ namespace NorneVia.Helpers {
 					// A failed load leaves _customer null, so the next call retries the repository
 					// instead of caching the failure.
 					_customer = await _customerRepo.GetItem(Settings.AppCustomerId);
+					_aboutUsURL = _customer?.AboutUsURL;
+					_partnersURL = _customer?.PartnersURL;
 				} catch (System.Exception ex) {
 					Logger.Instance.Error("Exception occure while getting customer in service locator", ex);
 				}
@@ -47,10 +50,10 @@ namespace NorneVia.Helpers {
 				// including unknown ones, falls back to id 2.
 				int langId = NorneVia.Localization.Translator.Instance.GetCurrentLangId() == "hr" ? 1 : 2;
 				NorneVia.Models.Customer_i18n translation = await _customer_i18nRepo.GetTranslation(Settings.AppCustomerId, langId);
-				// A blank translated link keeps the base profile's value, so a partial translation
-				// never erases a working URL.
-				_customer.AboutUsURL = string.IsNullOrEmpty(translation.AboutUsURL) ? _customer.AboutUsURL : translation.AboutUsURL;
-				_customer.PartnersURL = string.IsNullOrEmpty(translation.PartnersURL) ? _customer.PartnersURL : translation.PartnersURL;
+				// A blank translated link takes the base profile's value as loaded, so a partial
+				// translation never erases a working URL nor keeps another language's.
+				_customer.AboutUsURL = string.IsNullOrEmpty(translation.AboutUsURL) ? _aboutUsURL : translation.AboutUsURL;
+				_customer.PartnersURL = string.IsNullOrEmpty(translation.PartnersURL) ? _partnersURL : translation.PartnersURL;
 			} catch (System.Exception ex) {
 				Logger.Instance.Error(ex, "Exception occured while translateing customer data");
 			}

@@ -27,10 +27,10 @@ namespace NorneVia.Helpers
             }
             catch (Exception ex)
             {
+                // A failed or cancelled send reaches the caller with its real cause.
                 string apiRequestExceptionMessage = ex.Message;
+                throw;
             }
-
-            return null;
         }
     }
 }

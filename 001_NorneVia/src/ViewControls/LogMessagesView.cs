@@ -28,7 +28,6 @@ namespace NorneVia.ViewControls
             if (Settings.ShowLogNotifications)
             {
                 logMessages.ItemsSource = LogMessages;
-                ((INotifyCollectionChanged)logMessages.ItemsSource).CollectionChanged += LogMessages_CollectionChanged;
             }
         }
 
@@ -46,10 +45,12 @@ namespace NorneVia.ViewControls
             if (Settings.ShowLogNotifications)
             {
                 // Unsubscribe from the previous view model first, or a reused view would add each
-                // message once per context it ever had.
+                // message once per context it ever had. The shared list holds this view only
+                // while it has a view model, so a page whose context is cleared is released.
                 if (_baseViewModel != null)
                 {
                     _baseViewModel.EventAggregator?.GetEvent<LogEvent>()?.Unsubscribe(AddLogMessage);
+                    LogMessages.CollectionChanged -= LogMessages_CollectionChanged;
                 }
 
                 _baseViewModel = this.BindingContext as BaseViewModel;
@@ -57,6 +58,7 @@ namespace NorneVia.ViewControls
                 if (_baseViewModel != null)
                 {
                     _baseViewModel.EventAggregator?.GetEvent<LogEvent>()?.Subscribe(AddLogMessage);
+                    LogMessages.CollectionChanged += LogMessages_CollectionChanged;
                 }
             }
         }
@@ -64,10 +66,10 @@ namespace NorneVia.ViewControls
         void AddLogMessage(LogMessage logMessage)
         {
             // Log events can arrive off the UI thread, and the bound collection must change on the
-            // main thread.
+            // main thread. Every live view hears the event, and the first adds it to the shared list.
             Device.BeginInvokeOnMainThread(() =>
             {
-                if (logMessages == null) return;
+                if (logMessages == null || LogMessages.Contains(logMessage)) return;
                 LogMessages.Add(logMessage);
             });
         }

@@ -24,9 +24,9 @@ namespace NorneVia.ViewControls
 
         private void CardImage_MeasureInvalidated(object sender, EventArgs e)
         {
-            // Before layout Width is 0 or less, so the parent's width stands in; the image always
-            // spans the card's full width.
-            double newImageWidth = Width <= 0 ? (Parent as View).Width : Width;
+            // Before layout Width is 0 or less, so the parent's width stands in (none without a
+            // parent); the image always spans the card's full width.
+            double newImageWidth = Width <= 0 ? (Parent as View)?.Width ?? 0 : Width;
             double newImageHeight = newImageWidth * imageRatio;
 
             // imageRatio stays 0 until Success fires, which makes the height 0 and skips resizing,

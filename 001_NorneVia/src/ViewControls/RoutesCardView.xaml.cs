@@ -48,8 +48,9 @@ namespace NorneVia.ViewControls
             if (newValue is ObservableRangeCollection<Route> newCollection)
             {
                 newCollection.CollectionChanged += list.Routes_CollectionChanged;
-                list.BindRoutes();
             }
+            // A null collection rebuilds too, which clears the old cards.
+            list.BindRoutes();
         }
 
         public RoutesCardView()

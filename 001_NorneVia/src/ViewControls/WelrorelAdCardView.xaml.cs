@@ -27,9 +27,9 @@ namespace NorneVia.ViewControls
         private void CardImage_MeasureInvalidated(object sender, EventArgs e)
         {
             // Before the card is laid out its own Width is not positive, so the parent's width is
-            // used instead.
+            // used instead; a card without a parent has no width yet.
             double cardWidth = Width;
-            if (cardWidth <= 0) cardWidth = (Parent as View).Width;
+            if (cardWidth <= 0) cardWidth = (Parent as View)?.Width ?? 0;
             // Height follows the image's aspect ratio; a 200-wide card with a 0.75 ratio gets a
             // 150-high image.
             var cardHeight = cardWidth * imageRatio;

@@ -21,6 +21,11 @@ namespace NorneVia.ViewModels
 	public class BaseViewModel : BindableBase, INavigationAware
 	{
 		protected int? RegionId { get; set; }
+		/// <summary>
+		/// True from OnNavigatedTo until OnNavigatedFrom, so work awaited on arrival can tell that
+		/// the page has been left in the meantime.
+		/// </summary>
+		protected bool IsNavigatedTo { get; private set; }
 		protected string CurrentTwoLetterISOLanguageName { get; set; }
 
 		protected INavigationService _navigationService { get; }
@@ -206,6 +211,7 @@ namespace NorneVia.ViewModels
 		/// </summary>
 		public virtual void OnNavigatedFrom(INavigationParameters parameters)
 		{
+			IsNavigatedTo = false;
 			IsSyncInProgress = false;
 
 			if (_eventAggregator != null)
@@ -233,6 +239,7 @@ namespace NorneVia.ViewModels
 		/// </summary>
 		public virtual void OnNavigatedTo(INavigationParameters parameters)
 		{
+			IsNavigatedTo = true;
 			IsSyncInProgress = !SyncManager.IsSyncComplete;
 
 			if (_eventAggregator != null)

@@ -165,8 +165,8 @@ namespace NorneVia.ViewModels
 
             try
             {
-                // no need for translation 
-                if (CurrentTwoLetterISOLanguageName == Translator.Instance.GetCurrentLangId())
+                // no need for translation, unless the schedule still needs the date below
+                if (CurrentTwoLetterISOLanguageName == Translator.Instance.GetCurrentLangId() && !string.IsNullOrWhiteSpace(NewsFeed.ScheduleDescription))
                 {
                     return;
                 }

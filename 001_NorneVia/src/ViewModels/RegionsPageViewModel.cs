@@ -209,15 +209,16 @@ namespace NorneVia.ViewModels
 
                     var index = fakeRegions?.Where(x => x.WelrorelAd?.Index >= 0);
 
-                    Region[] adsWithIndex = index?.ToArray();
-                    // Each earlier insertion shifts later positions by one, so i is added to the
-                    // advert's index. Example: adverts with index 1 and 3 in regions A,B,C,D give
-                    // A,ad,B,C,ad,D. The bound check uses the original index against the growing
-                    // list.
+                    // Adverts go in by index, and each earlier insertion shifts later positions by
+                    // one, so i is added to the advert's index. Example: adverts with index 1 and 3
+                    // in regions A,B,C,D give A,ad,B,C,ad,D. The index is checked against the
+                    // regions alone, so adverts past the last region are left out.
+                    Region[] adsWithIndex = index?.OrderBy(x => x.WelrorelAd.Index).ToArray();
+                    int regionCount = regions.Count;
                     for (int i = 0; i < adsWithIndex?.Count(); i++)
                     {
                         var adIndex = adsWithIndex[i].WelrorelAd?.Index;
-                        if (adIndex >= 0 && adIndex < regions.Count)
+                        if (adIndex >= 0 && adIndex < regionCount)
                         {
                             regions.Insert(adIndex.Value + i, adsWithIndex[i]);
                         }

@@ -180,15 +180,22 @@ namespace NorneVia.ViewModels
             if (Route == null)
                 return;
 
-            // Photos open only when the route has at least one image id. Otherwise the command
-            // silently does nothing.
-            IEnumerable<int> imageIds = await _routeRepo.GetRouteImageIds(Route.RouteId);
-            if (imageIds == null || imageIds.Count() == 0)
-                return;
+            try
+            {
+                // Photos open only when the route has at least one image id. Otherwise the command
+                // silently does nothing.
+                IEnumerable<int> imageIds = await _routeRepo.GetRouteImageIds(Route.RouteId);
+                if (imageIds == null || imageIds.Count() == 0)
+                    return;
 
-            NavigationParameters navigationParameters = new NavigationParameters();
-            navigationParameters.Add("images", imageIds);
-            await _navigationService.NavigateAsync(nameof(Views.PhotosPage), navigationParameters, true);
+                NavigationParameters navigationParameters = new NavigationParameters();
+                navigationParameters.Add("images", imageIds);
+                await _navigationService.NavigateAsync(nameof(Views.PhotosPage), navigationParameters, true);
+            }
+            catch (Exception ex)
+            {
+                Logger.Instance.Error(ex, "Exception occured while showing the images of route {0}", Route?.RouteId);
+            }
         }
 
         /// <summary>

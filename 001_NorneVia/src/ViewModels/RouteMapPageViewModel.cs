@@ -206,8 +206,11 @@ namespace NorneVia.ViewModels
 				Route.RoutePoints = new ObservableRangeCollection<RoutePoint>(parameters["routePoints"] as IEnumerable<RoutePoint>);
 			}
 
-			// Start position
-			StartPosition = null;
+			// Start position; a return from the layer choice keeps the one the map was opened with.
+			if (!parameters.ContainsKey("mapLayer"))
+			{
+				StartPosition = null;
+			}
 			if (parameters.ContainsKey("startPosition"))
 			{
 				StartPosition = parameters["startPosition"] as GeographicLocation;
@@ -215,6 +218,12 @@ namespace NorneVia.ViewModels
 
 			// Position tracker
 			CurrentPosition = await _locationTracker.GetCurrentLocation();
+			// Left while awaiting, or sent back for want of a poi id: OnNavigatedFrom has run, so
+			// nothing is attached or started.
+			if (!IsNavigatedTo)
+			{
+				return;
+			}
 			// Handlers are attached on every visit and removed in OnNavigatedFrom; both must stay
 			// paired or events fire twice.
 			_locationTracker.PositionChanged += OnPositionChanged;
@@ -284,7 +293,7 @@ namespace NorneVia.ViewModels
 			}
 
 			// start position
-			if (StartPosition == null && Route.RoutePoints.Count > 0)
+			if (StartPosition == null && Route.RoutePoints?.Count > 0)
 			{
 				// Without a start position from navigation, the map centres on the route's points.
 				StartPosition = GeographicLocation.GetCentralGeoCoordinateSimple(Route.RoutePoints);

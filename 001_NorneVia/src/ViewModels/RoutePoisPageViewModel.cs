@@ -120,10 +120,14 @@ namespace NorneVia.ViewModels {
                     }
                 }else {
                     if (this.RegionId.HasValue) {
-                        var pois = await _poiRepository.GetRegionPois(this.RegionId.Value);
-                        this._allPois = pois;
+                        try {
+                            var pois = await _poiRepository.GetRegionPois(this.RegionId.Value);
+                            this._allPois = pois;
 
-                        this.Pois = new ObservableRangeCollection<Poi>();
+                            this.Pois = new ObservableRangeCollection<Poi>();
+                        }catch(Exception ex) {
+                            Logger.Instance.Error(ex, "Exception occured while getting ALL REGION POIS");
+                        }
                     }
                 }
             }

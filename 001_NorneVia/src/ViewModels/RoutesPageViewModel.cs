@@ -165,8 +165,8 @@ namespace NorneVia.ViewModels
 
             // These loads run concurrently against the same Routes collection. LoadFakeRoutes
             // inserts rows while the other loads index by position, and each of them re-reads
-            // Count on every loop step.
-            await Task.WhenAll(LoadRegionImage(), LoadRouteImages(), LoadRoutePoints(), Translate(), LoadFakeRoutes());
+            // Count on every loop step. The stored completions mark the routes already ridden.
+            await Task.WhenAll(LoadRegionImage(), LoadRouteImages(), LoadRoutePoints(), Translate(), LoadFakeRoutes(), LoadUserRouteData());
         }
 
         public async Task<GeographicLocation> GetLastPosition()

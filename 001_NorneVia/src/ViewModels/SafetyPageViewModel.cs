@@ -26,6 +26,11 @@ namespace NorneVia.ViewModels
             // Shows the current fix before live updates start, so the screen is not blank while
             // waiting for the first change event.
             UpdatePosition(await _locationTracker.GetCurrentLocation());
+            // Left while the fix was awaited: OnNavigatedFrom has run, so nothing is started.
+            if (!IsNavigatedTo)
+            {
+                return;
+            }
 
             _locationTracker.PositionChanged += PositionChanged;
 

@@ -27,6 +27,10 @@ namespace NorneVia.Views
 			base.OnAppearing();
 			//	On iOS, all of our content is offset to accommodate for the status bar. On Android, this is dealt with natively.
 			App.AdjustPageForIOS(this);
+
+			// Attached again after a return, once only.
+			SizeChanged -= AboutPage_SizeChanged;
+			SizeChanged += AboutPage_SizeChanged;
 		}
 		#endregion
 
@@ -43,8 +47,7 @@ namespace NorneVia.Views
 
 		#region OnDisappearing
 		/// <summary>
-		/// The handler is attached only in the constructor, so after returning to this page,
-		/// rotation no longer resizes the logo.
+		/// The handler is detached while the page is hidden and attached again when it appears.
 		/// </summary>
 		protected override void OnDisappearing()
 		{

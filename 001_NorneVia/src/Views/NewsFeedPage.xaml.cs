@@ -31,8 +31,10 @@ namespace NorneVia.Views
             App.AdjustPageForIOS(this);
 
             // The handler is attached on each appearance and detached on disappearing, so the page
-            // rebuilds only while visible and never holds two subscriptions.
+            // rebuilds only while visible and never holds two subscriptions; a collection set
+            // while the page was hidden is shown now.
             newsFeeds.BindingContextChanged += NewsFeeds_BindingContextChanged;
+            BindNewsFeeds();
         }
 
         private void NewsFeeds_BindingContextChanged(object sender, EventArgs e)

@@ -98,6 +98,7 @@ namespace NorneVia.Views
             {
                 listRegions.IsVisible = false;
                 singleRegionContainer.IsVisible = true;
+                singleRegionBackImage.IsVisible = true;
                 singleRegionContainer.RowHeight = (int)heightDP;
             }
         }

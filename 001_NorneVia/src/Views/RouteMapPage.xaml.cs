@@ -23,7 +23,13 @@ namespace NorneVia.Views
 		{
 			base.OnAppearing();
 
-			// Each appearance starts collapsed, matching the unrotated arrow.
+			// Each appearance starts collapsed, matching the unrotated arrow; a chart left open is
+			// put back as the hide does, so the next show raises the container only once.
+			if (chart.IsVisible)
+			{
+				chartContainer.Layout(new Rectangle(chartContainer.X, chartContainer.Y + chart.HeightRequest, chartContainer.Width, chartContainer.Height - chart.HeightRequest));
+				imgToggleHeightChart.Rotation = 0;
+			}
 			chart.IsVisible = false;
 		}
 

@@ -70,8 +70,8 @@ namespace NorneVia.Data.SqLiteRepositories
             // Same sole-owner rule as for news feeds, applied to points of interest by PoiId.
             var toDeleteRegionRoutePois = await Database.QueryAsync<RegionRoutePoi>(@"select rrp1.*
 																								from
-																									RegionRoutePoi rrp1
-																								left outer join RegionRoutePoi rrp2 on
+																									RegionRoutePois rrp1
+																								left outer join RegionRoutePois rrp2 on
 																									rrp2.RegionId <> rrp1.RegionId and
                                                                                             rrp2.PoiId = rrp1.PoiId
 																								where 

@@ -69,12 +69,13 @@ namespace NorneVia.Data.SqLiteRepositories
 			var now = DateTime.Now;
 			await EnsureInitialized().ConfigureAwait(false);
 			var newsFeedList = new List<NewsFeed>();
-			// ToDictionary throws ArgumentException if one customer has the same news item
-			// featured twice among the matching rows, which can happen when regionId is null and
-			// the item is featured in several regions.
+			// With regionId null, every region matches (sqlite-net reads the flag, not a member of a
+			// null value), and a news item featured in several regions is kept once, with its lowest
+			// index.
+			bool allRegions = !regionId.HasValue;
 			var customerRegions = (await Database.Table<CustomerRegionNewsFeed>().Where(x =>
-				x.CustomerId == customerId && (!regionId.HasValue || x.RegionId == regionId) &&
-				x.IsFavorite == true && x.FavoriteIndex>=0).ToListAsync().ConfigureAwait(false)).ToDictionary(x=>x.NewsFeedId,x=>x.FavoriteIndex);
+				x.CustomerId == customerId && (allRegions || x.RegionId == regionId) &&
+				x.IsFavorite == true && x.FavoriteIndex>=0).ToListAsync().ConfigureAwait(false)).GroupBy(x=>x.NewsFeedId).ToDictionary(x=>x.Key,x=>x.Min(y=>y.FavoriteIndex));
 			var tmpFavNewsFeedIds = customerRegions?.Keys.ToList();
 			// An empty list is returned when no items are featured, never null.
 			if (tmpFavNewsFeedIds==null||tmpFavNewsFeedIds.Count()==0)

@@ -37,10 +37,10 @@ namespace NorneVia.ViewControls.Tordenia.CustomMap
         /// </summary>
         public GeographicLocation(double latitude, double longitude)
         {
-            // The modulo keeps the sign and wraps values past the range, so 95 becomes 5 and -190
-            // longitude becomes -10.
-            this.Latitude = latitude % 90.0;
-            this.Longitude = longitude % 180.0;
+            // Latitude is held to -90..90, so 95 becomes 90; longitude wraps around the globe
+            // into -180..180, so -190 becomes 170, and values in range stay exactly as given.
+            this.Latitude = Math.Max(-90.0, Math.Min(90.0, latitude));
+            this.Longitude = Math.IEEERemainder(longitude, 360.0);
         }
 
         public override bool Equals(object obj)
@@ -106,7 +106,7 @@ namespace NorneVia.ViewControls.Tordenia.CustomMap
         public static GeographicLocation GetCentralGeoCoordinateSimple(IList<RoutePoint> geoCoordinates)
         {
             double minLat, maxLat, minLong, maxLong;
-            maxLat = maxLong = 0;
+            maxLat = maxLong = double.MinValue;
             minLat = minLong = double.MaxValue;
 
             foreach (var item in geoCoordinates)
@@ -143,7 +143,7 @@ namespace NorneVia.ViewControls.Tordenia.CustomMap
             x = y = z = 0;
 
             double maxLat, maxLong;
-            maxLat = maxLong = 0;
+            maxLat = maxLong = double.MinValue;
 
             foreach (var item in geoCoordinates)
             {

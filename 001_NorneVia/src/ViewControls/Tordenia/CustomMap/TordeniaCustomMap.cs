@@ -50,7 +50,7 @@ namespace NorneVia.ViewControls.Tordenia.CustomMap
            propertyChanged: OnRoutesPropertyChanged);
 
         public static readonly BindableProperty PoisProperty = BindableProperty.Create(
-           propertyName: "MapLayerType",
+           propertyName: "Pois",
            returnType: typeof(ObservableRangeCollection<Poi>),
            declaringType: typeof(TordeniaCustomMap),
            defaultValue: default(ObservableRangeCollection<Poi>),
