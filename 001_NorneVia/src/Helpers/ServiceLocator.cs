@@ -48,7 +48,7 @@ namespace NorneVia.Helpers {
 			try {
 				// Only the language code "hr" maps to language id 1; every other language,
 				// including unknown ones, falls back to id 2.
-				int langId = NorneVia.Localization.Translator.Instance.GetCurrentLangId() == "hr" ? 1 : 2;
+				int langId = NorneVia.Localization.Translator.Instance.GetCurrentLanguageCode() == "hr" ? NorneVia.Localization.LanguageType.Croatian : NorneVia.Localization.LanguageType.English;
 				NorneVia.Models.Customer_i18n translation = await _customer_i18nRepo.GetTranslation(Settings.AppCustomerId, langId);
 				// A blank translated link takes the base profile's value as loaded, so a partial
 				// translation never erases a working URL nor keeps another language's.

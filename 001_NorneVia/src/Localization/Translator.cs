@@ -46,20 +46,20 @@ namespace NorneVia.Localization
         /// </summary>
         public void Invalidate()
         {
-            // Clears the cached id so the next GetCurrentLangId reads AppRes.Culture again. Set
+            // Clears the cached code so the next GetCurrentLanguageCode reads AppRes.Culture again. Set
             // AppRes.Culture before calling this.
-            _currentLangId = null;
+            _currentLanguageCode = null;
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Item"));
         }
         #endregion
 
-        private string _currentLangId;
-        public string GetCurrentLangId()
+        private string _currentLanguageCode;
+        public string GetCurrentLanguageCode()
         {  
-            if (string.IsNullOrEmpty(_currentLangId))
-                _currentLangId = AppRes.Culture?.TwoLetterISOLanguageName ?? "en";
+            if (string.IsNullOrEmpty(_currentLanguageCode))
+                _currentLanguageCode = AppRes.Culture?.TwoLetterISOLanguageName ?? "en";
 
-            return _currentLangId;
+            return _currentLanguageCode;
         }
 	}
 

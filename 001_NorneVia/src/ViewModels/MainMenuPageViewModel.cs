@@ -230,7 +230,7 @@ namespace NorneVia.ViewModels
             try
             {
                 // no need for translation 
-                if (CurrentTwoLetterISOLanguageName == Translator.Instance.GetCurrentLangId())
+                if (CurrentTwoLetterISOLanguageName == Translator.Instance.GetCurrentLanguageCode())
                 {
                     // When the device language already matches the translator language, the stored
                     // customer data is used as is.
@@ -238,7 +238,7 @@ namespace NorneVia.ViewModels
                 }
 
                 // get language
-                var languageId = Translator.Instance.GetCurrentLangId() == "hr" ? LanguageType.Croatian : LanguageType.English;
+                var languageId = Translator.Instance.GetCurrentLanguageCode() == "hr" ? LanguageType.Croatian : LanguageType.English;
 
                 // Any value other than "hr" falls back to English. A null translation result
                 // throws inside the try and is only logged.

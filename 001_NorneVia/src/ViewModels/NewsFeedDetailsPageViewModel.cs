@@ -166,13 +166,13 @@ namespace NorneVia.ViewModels
             try
             {
                 // no need for translation, unless the schedule still needs the date below
-                if (CurrentTwoLetterISOLanguageName == Translator.Instance.GetCurrentLangId() && !string.IsNullOrWhiteSpace(NewsFeed.ScheduleDescription))
+                if (CurrentTwoLetterISOLanguageName == Translator.Instance.GetCurrentLanguageCode() && !string.IsNullOrWhiteSpace(NewsFeed.ScheduleDescription))
                 {
                     return;
                 }
 
                 // get language
-                var languageId = Translator.Instance.GetCurrentLangId() == "hr" ? LanguageType.Croatian : LanguageType.English;
+                var languageId = Translator.Instance.GetCurrentLanguageCode() == "hr" ? LanguageType.Croatian : LanguageType.English;
 
                 // get translated news feed
                 var translations = await _newsFeed_i18nRepo.GetTranslation(NewsFeed.NewsFeedID, languageId);

@@ -174,13 +174,13 @@ namespace NorneVia.ViewModels
             {
                 // No lookup when the current language already matches
                 // CurrentTwoLetterISOLanguageName.
-                if (CurrentTwoLetterISOLanguageName == Translator.Instance.GetCurrentLangId())
+                if (CurrentTwoLetterISOLanguageName == Translator.Instance.GetCurrentLanguageCode())
                 {
                     return;
                 }
 
                 // Only "hr" maps to HR; every other language falls back to ENG.
-                int lang = Translator.Instance.GetCurrentLangId() == "hr" ? (int)Language.HR : (int)Language.ENG;
+                int lang = Translator.Instance.GetCurrentLanguageCode() == "hr" ? (int)Language.HR : (int)Language.ENG;
 
                 var translation = await _poi_i18nRepo.GetTranslation(Poi.PoiId, lang);
 

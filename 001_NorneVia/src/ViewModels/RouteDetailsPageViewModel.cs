@@ -124,7 +124,7 @@ namespace NorneVia.ViewModels
                     Title = Route.RouteName,
                     Url = String.Format(WelrorelApiSettings.ShareRouteUrlTemplate,
                                                         Route.RouteId,
-                                                        Translator.Instance.GetCurrentLangId(),
+                                                        Translator.Instance.GetCurrentLanguageCode(),
                                                         Settings.AppCustomerId)
                 }, new ShareOptions { ChooserTitle = "Share Route" });
             }
@@ -350,11 +350,11 @@ namespace NorneVia.ViewModels
             {
                 // No translation is loaded when the current language already matches
                 // CurrentTwoLetterISOLanguageName.
-                if (CurrentTwoLetterISOLanguageName == Translator.Instance.GetCurrentLangId())
+                if (CurrentTwoLetterISOLanguageName == Translator.Instance.GetCurrentLanguageCode())
                     return;
 
                 // Any language other than "hr" maps to id 2.
-                int lang = (Translator.Instance.GetCurrentLangId() == "hr") ? 1 : 2; // 1= Croatian ; 2=english
+                int lang = (Translator.Instance.GetCurrentLanguageCode() == "hr") ? LanguageType.Croatian : LanguageType.English;
                 var t = await _route_i18nRepo.GetTranslation(Route.RouteId, lang);
                 if (t != null)
                 {

@@ -500,13 +500,13 @@ namespace NorneVia.ViewModels
 			{
 				// Nothing to translate when the content language already matches the current UI
 				// language.
-				if (CurrentTwoLetterISOLanguageName == Translator.Instance.GetCurrentLangId())
+				if (CurrentTwoLetterISOLanguageName == Translator.Instance.GetCurrentLanguageCode())
 				{
 					return;
 				}
 
 				// Language id 1 is used for "hr", 2 for every other language.
-				int currentLanguageId = Translator.Instance.GetCurrentLangId() == "hr" ? 1 : 2;
+				int currentLanguageId = Translator.Instance.GetCurrentLanguageCode() == "hr" ? LanguageType.Croatian : LanguageType.English;
 
 				if (RoutePois != null)
 				{

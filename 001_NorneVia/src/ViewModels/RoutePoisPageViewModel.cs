@@ -278,11 +278,11 @@ namespace NorneVia.ViewModels {
         public async Task Translate() {
             try {
                 // Translation is skipped when the page language already matches the current one.
-                if (this.CurrentTwoLetterISOLanguageName == Translator.Instance.GetCurrentLangId())
+                if (this.CurrentTwoLetterISOLanguageName == Translator.Instance.GetCurrentLanguageCode())
                     return;
 
                 // "hr" maps to language id 1; every other language maps to 2.
-                int langId = Translator.Instance.GetCurrentLangId() == "hr" ? 1 : 2;
+                int langId = Translator.Instance.GetCurrentLanguageCode() == "hr" ? LanguageType.Croatian : LanguageType.English;
 
                 if(this.Pois != null && this._allPois != null) {
                     var poiTranslations = await this._poi_i18nRepository.GetTranslations(this._allPois.Select(x => x.PoiId), langId);

@@ -451,11 +451,11 @@ namespace NorneVia.ViewModels
             try
             {
                 // Skips the work when the language is unchanged.
-                if (CurrentTwoLetterISOLanguageName == Localization.Translator.Instance.GetCurrentLangId())
+                if (CurrentTwoLetterISOLanguageName == Localization.Translator.Instance.GetCurrentLanguageCode())
                     return;
 
                 // Maps "hr" to language id 1 and every other language to 2.
-                var newLangId = Localization.Translator.Instance.GetCurrentLangId() == "hr" ? 1 : 2;
+                var newLangId = Localization.Translator.Instance.GetCurrentLanguageCode() == "hr" ? LanguageType.Croatian : LanguageType.English;
                 // Fake rows add RouteId -1 to the query. Any translation returned for -1 would be
                 // applied to every fake row.
                 var translations = await _route_i18nRepo.GetTranslations(Routes.Select(x => x.RouteId), newLangId);
