@@ -93,14 +93,14 @@ namespace NorneVia.Models
         }
 
         /// <summary>
-        /// True when this list entry carries an ad instead of region data. IsRealRoute is always
+        /// True when this list entry carries an ad instead of region data. IsRealRegion is always
         /// its opposite.
         /// </summary>
         [Ignore]
         public bool IsFakeRegion => WelrorelAd != null;
 
         [Ignore]
-        public bool IsRealRoute => WelrorelAd == null;
+        public bool IsRealRegion => WelrorelAd == null;
 
         [Ignore]
         public WelrorelAd WelrorelAd

@@ -50,19 +50,19 @@ namespace NorneVia.ViewControls
         /// </summary>
         static void OnItemsPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var crb = bindable as PoisCardView;
-            if (crb == null)
+            var view = bindable as PoisCardView;
+            if (view == null)
                 return;
 
             var observableOld = oldValue as ObservableRangeCollection<Poi>;
             if (observableOld != null)
-                observableOld.CollectionChanged -= crb.Pois_CollectionChanged;
+                observableOld.CollectionChanged -= view.Pois_CollectionChanged;
 
             var observableNew = newValue as ObservableRangeCollection<Poi>;
             if (observableNew != null)
             {
-                observableNew.CollectionChanged += crb.Pois_CollectionChanged;
-                crb.BindPois();
+                observableNew.CollectionChanged += view.Pois_CollectionChanged;
+                view.BindPois();
             }
         }
 

@@ -24,9 +24,9 @@ namespace NorneVia.ViewControls
 
         static void RouteSelectedPropertyChanged(BindableObject bindable, object oldValue, object newValue) 
         {
-            var vm = (RoutesMapView)bindable;
-            if (vm.IsVisible)
-                vm.map.RouteClicked = newValue as DelegateCommand<Models.Route>;
+            var view = (RoutesMapView)bindable;
+            if (view.IsVisible)
+                view.map.RouteClicked = newValue as DelegateCommand<Models.Route>;
         }
 
         public static readonly BindableProperty RouteProperty = BindableProperty.Create("Route", typeof(Models.Route), typeof(RoutesMapView), null,

@@ -34,8 +34,8 @@ namespace NorneVia.ViewModels
 		public AboutPageViewModel(INavigationService navigationService)
 			: base(navigationService)
 		{
-			AboutLinkCommand = new DelegateCommand(OnAbountLinkExecute);
-			AboutEmailCommand = new DelegateCommand(OnAbountEmailExecute);
+			AboutLinkCommand = new DelegateCommand(OnAboutLinkExecute);
+			AboutEmailCommand = new DelegateCommand(OnAboutEmailExecute);
 		}
 
 		/// <summary>
@@ -49,7 +49,7 @@ namespace NorneVia.ViewModels
 			AboutEmail = "info@cycling-app.example";
 		}
 
-		private void OnAbountLinkExecute()
+		private void OnAboutLinkExecute()
 		{
 			try
 			{
@@ -61,7 +61,7 @@ namespace NorneVia.ViewModels
 			}
 		}
 
-		private void OnAbountEmailExecute()
+		private void OnAboutEmailExecute()
 		{
 			try
 			{

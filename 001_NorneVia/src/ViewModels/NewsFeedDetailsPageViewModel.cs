@@ -116,9 +116,9 @@ namespace NorneVia.ViewModels
                     return;
                 }
 
-                NavigationParameters d = new NavigationParameters();
-                d.Add("images", images);
-                await _navigationService.NavigateAsync("PhotosPage", d);
+                NavigationParameters parameters = new NavigationParameters();
+                parameters.Add("images", images);
+                await _navigationService.NavigateAsync("PhotosPage", parameters);
             }
             catch (Exception ex)
             {

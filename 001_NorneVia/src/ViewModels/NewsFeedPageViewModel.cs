@@ -76,9 +76,9 @@ namespace NorneVia.ViewModels
                 return;
             }
 
-            NavigationParameters d = new NavigationParameters();
-            d.Add("newsFeed", newsFeed);
-            await _navigationService.NavigateAsync("NewsFeedDetailsPage", d);
+            NavigationParameters parameters = new NavigationParameters();
+            parameters.Add("newsFeed", newsFeed);
+            await _navigationService.NavigateAsync("NewsFeedDetailsPage", parameters);
         }
 
         public async override void OnNavigatedTo(INavigationParameters parameters)

@@ -15,7 +15,6 @@ using System.Linq;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 
-using nav = NorneVia.Helpers.Settings.AppPages;
 using NorneVia.Common.ModelContracts;
 
 namespace NorneVia.ViewModels
@@ -204,16 +203,16 @@ namespace NorneVia.ViewModels
                 // is shown on its own.
                 if (regions.Count() > 1)
                 {
-                    var welrorelAds = await _welrorelAdRepo.GetAdsForPage(nav.Regions);
+                    var welrorelAds = await _welrorelAdRepo.GetAdsForPage(Settings.AppPages.Regions);
                     var fakeRegions = GetFakeRegions(welrorelAds);
 
-                    var index = fakeRegions?.Where(x => x.WelrorelAd?.Index >= 0);
+                    var indexedAds = fakeRegions?.Where(x => x.WelrorelAd?.Index >= 0);
 
                     // Adverts go in by index, and each earlier insertion shifts later positions by
                     // one, so i is added to the advert's index. Example: adverts with index 1 and 3
                     // in regions A,B,C,D give A,ad,B,C,ad,D. The index is checked against the
                     // regions alone, so adverts past the last region are left out.
-                    Region[] adsWithIndex = index?.OrderBy(x => x.WelrorelAd.Index).ToArray();
+                    Region[] adsWithIndex = indexedAds?.OrderBy(x => x.WelrorelAd.Index).ToArray();
                     int regionCount = regions.Count;
                     for (int i = 0; i < adsWithIndex?.Count(); i++)
                     {

@@ -355,13 +355,13 @@ namespace NorneVia.ViewModels
 
                 // Any language other than "hr" maps to id 2.
                 int lang = (Translator.Instance.GetCurrentLanguageCode() == "hr") ? LanguageType.Croatian : LanguageType.English;
-                var t = await _route_i18nRepo.GetTranslation(Route.RouteId, lang);
-                if (t != null)
+                var translation = await _route_i18nRepo.GetTranslation(Route.RouteId, lang);
+                if (translation != null)
                 {
                     // Empty translated fields keep the existing text rather than blanking it.
-                    Route.RouteName = string.IsNullOrEmpty(t.Name) ? Route.RouteName : t.Name;
-                    Route.RouteDescription = string.IsNullOrEmpty(t.Description) ? Route.RouteDescription : t.Description;
-                    Route.RoutePath = string.IsNullOrEmpty(t.RoutePath) ? Route.RoutePath : t.RoutePath;
+                    Route.RouteName = string.IsNullOrEmpty(translation.Name) ? Route.RouteName : translation.Name;
+                    Route.RouteDescription = string.IsNullOrEmpty(translation.Description) ? Route.RouteDescription : translation.Description;
+                    Route.RoutePath = string.IsNullOrEmpty(translation.RoutePath) ? Route.RoutePath : translation.RoutePath;
                    
                 }
             }

@@ -83,16 +83,16 @@ namespace NorneVia.Views
             {
                 // Three rows fill the container minus a ninth. For example, a height of 810 gives
                 // (810 - 90) / 3 = 240 per row.
-                var lisItemDP = (int)((heightDP - heightDP / 9) / 3);
+                var listItemDP = (int)((heightDP - heightDP / 9) / 3);
 
                 listRegions.IsVisible = true;
-                listRegions.RowHeight = lisItemDP;
+                listRegions.RowHeight = listItemDP;
                 singleRegionContainer.IsVisible = false;
                 singleRegionBackImage.IsVisible = false;
 
                 // This sizes the mini map in each row through the MiniMapDimension binding. A 240
                 // row gives about 109.
-                MiniMapDimension = lisItemDP / 2.2;
+                MiniMapDimension = listItemDP / 2.2;
             }
             else
             {

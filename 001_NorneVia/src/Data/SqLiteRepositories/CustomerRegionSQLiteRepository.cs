@@ -81,13 +81,11 @@ namespace NorneVia.Data.SqLiteRepositories
             if (toDeleteRegionRoutePois != null && toDeleteRegionRoutePois.Count() > 0)
             {
                 var poiIds = toDeleteRegionRoutePois.Select(x => (object)x.PoiId).ToArray();
-                // The placeholder list is built from the POI ids even though the variable name
-                // refers to news feeds.
-                string newsFeedsToDelete = String.Join(",", poiIds.Select(x => "?"));
-                await Database.ExecuteAsync($@"	delete from Poi_i18n where PoiId in ({newsFeedsToDelete})", poiIds).ConfigureAwait(false);
-                await Database.ExecuteAsync($@"	delete from POIImages where PoiId in ({newsFeedsToDelete})", poiIds).ConfigureAwait(false);
-                await Database.ExecuteAsync($@"	delete from POIs where PoiId in ({newsFeedsToDelete})", poiIds).ConfigureAwait(false);
-                await Database.ExecuteAsync($@"	delete from RegionRoutePois where PoiId in ({newsFeedsToDelete})", poiIds).ConfigureAwait(false);
+                string poisToDelete = String.Join(",", poiIds.Select(x => "?"));
+                await Database.ExecuteAsync($@"	delete from Poi_i18n where PoiId in ({poisToDelete})", poiIds).ConfigureAwait(false);
+                await Database.ExecuteAsync($@"	delete from POIImages where PoiId in ({poisToDelete})", poiIds).ConfigureAwait(false);
+                await Database.ExecuteAsync($@"	delete from POIs where PoiId in ({poisToDelete})", poiIds).ConfigureAwait(false);
+                await Database.ExecuteAsync($@"	delete from RegionRoutePois where PoiId in ({poisToDelete})", poiIds).ConfigureAwait(false);
             }
 
             // Same sole-owner rule for routes; routes still linked to another region are left
@@ -105,14 +103,14 @@ namespace NorneVia.Data.SqLiteRepositories
             if (toDeleteRouteRegions != null && toDeleteRouteRegions.Count() > 0)
             {
                 var routeIds = toDeleteRouteRegions.Select(x => (object)x.RouteId).ToArray();
-                string newsFeedsToDelete = String.Join(",", routeIds.Select(x => "?"));
-                await Database.ExecuteAsync($@"	delete from RoutePoints where RouteId in ({newsFeedsToDelete})", routeIds).ConfigureAwait(false);
-                await Database.ExecuteAsync($@"	delete from RouteImages where RouteId in ({newsFeedsToDelete})", routeIds).ConfigureAwait(false);
-                await Database.ExecuteAsync($@"	delete from Route_i18n where RouteId in ({newsFeedsToDelete})", routeIds).ConfigureAwait(false);
+                string routesToDelete = String.Join(",", routeIds.Select(x => "?"));
+                await Database.ExecuteAsync($@"	delete from RoutePoints where RouteId in ({routesToDelete})", routeIds).ConfigureAwait(false);
+                await Database.ExecuteAsync($@"	delete from RouteImages where RouteId in ({routesToDelete})", routeIds).ConfigureAwait(false);
+                await Database.ExecuteAsync($@"	delete from Route_i18n where RouteId in ({routesToDelete})", routeIds).ConfigureAwait(false);
                 // POI links tied to the removed routes are cleared here, including links whose POI
                 // is kept because another region uses it.
-                await Database.ExecuteAsync($@"	delete from RegionRoutePois where RouteId in ({newsFeedsToDelete})", routeIds).ConfigureAwait(false);
-                await Database.ExecuteAsync($@"	delete from Routes where RouteId in ({newsFeedsToDelete})", routeIds).ConfigureAwait(false);
+                await Database.ExecuteAsync($@"	delete from RegionRoutePois where RouteId in ({routesToDelete})", routeIds).ConfigureAwait(false);
+                await Database.ExecuteAsync($@"	delete from Routes where RouteId in ({routesToDelete})", routeIds).ConfigureAwait(false);
             }
 
             // Runs after the route step so the anti-join above could still see this region's
