@@ -25,10 +25,9 @@ namespace NorneVia.Helpers
                 request.Headers.Add("app-key", Settings.RestApiKey);
                 return await base.SendAsync(request, cancellationToken).ConfigureAwait(false);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // A failed or cancelled send reaches the caller with its real cause.
-                string apiRequestExceptionMessage = ex.Message;
                 throw;
             }
         }

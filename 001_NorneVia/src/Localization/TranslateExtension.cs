@@ -21,7 +21,7 @@ namespace NorneVia.Localization
             // Binds to the Translator indexer with the key as the index. When Invalidate raises
             // PropertyChanged for "Item", the binding re-reads, so XAML text follows language
             // changes.
-            return new Binding("[" + Text + "]", BindingMode.OneWay, null, (object)null, null, Translator.Instance);
+            return new Binding("[" + Text + "]", BindingMode.OneWay, null, null, null, Translator.Instance);
         }
 
         object IMarkupExtension.ProvideValue(IServiceProvider serviceProvider)

@@ -47,14 +47,10 @@ namespace NorneVia.Models
         {
             get
             {
-                // The ?? null has no effect. Each value is just copied as it is.
-                int? high = HighestPoint ?? null;
-                int? low = LowestPoint ?? null;
-
                 // For example, HighestPoint=850 and LowestPoint=120 give 730. If either is
                 // missing, the result is null instead of a partial value.
-                if (high != null && low != null)
-                    return high-low;
+                if (HighestPoint != null && LowestPoint != null)
+                    return HighestPoint - LowestPoint;
 
                 return null;
             }

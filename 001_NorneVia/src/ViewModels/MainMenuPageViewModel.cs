@@ -242,7 +242,7 @@ namespace NorneVia.ViewModels
 
                 // Any value other than "hr" falls back to English. A null translation result
                 // throws inside the try and is only logged.
-                var translations = await _customer_i18nRepo.GetTranslation(Settings.AppCustomerId, languageId);;
+                var translations = await _customer_i18nRepo.GetTranslation(Settings.AppCustomerId, languageId);
 
                 // Empty translated URLs keep the existing value, so a partial translation never
                 // blanks a link.
@@ -264,8 +264,7 @@ namespace NorneVia.ViewModels
             // does nothing.
             if (RegionId.HasValue)
             {
-                var NavUrl = "app:///RoutesPage";
-                await _navigationService?.NavigateAsync(NavUrl);
+                await _navigationService?.NavigateAsync("app:///RoutesPage");
             }
         }
 
@@ -293,11 +292,11 @@ namespace NorneVia.ViewModels
         /// </summary>
         private async void ShowNewsFeedPage()
         {
-            NavigationParameters d = new NavigationParameters();
+            NavigationParameters parameters = new NavigationParameters();
             // The customer is passed so the news page can show its event image without reloading
             // it; it may still be null if loading failed.
-            d.Add("customer", Customer);
-            await _navigationService.NavigateAsync("NewsFeedPage", d);
+            parameters.Add("customer", Customer);
+            await _navigationService.NavigateAsync("NewsFeedPage", parameters);
         }
 
         /// <summary>
@@ -307,10 +306,10 @@ namespace NorneVia.ViewModels
         {
             try
             {
-                NavigationParameters d = new NavigationParameters();
+                NavigationParameters parameters = new NavigationParameters();
                 // A null customer throws here and is logged, so the tap is ignored.
-                d.Add("url", Customer.PartnersURL);
-                await _navigationService.NavigateAsync("WelrorelWebPage", d);
+                parameters.Add("url", Customer.PartnersURL);
+                await _navigationService.NavigateAsync("WelrorelWebPage", parameters);
             }
             catch (Exception ex)
             {

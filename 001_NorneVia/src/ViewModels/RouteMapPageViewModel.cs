@@ -67,9 +67,7 @@ namespace NorneVia.ViewModels
 				SetProperty(ref _route, value);
 				// Every assignment wraps the route in a new one-item collection, because the map
 				// binds to a list of routes.
-				ObservableRangeCollection<Route> lstMapRoutes = new ObservableRangeCollection<Route>();
-				lstMapRoutes.Add(value);
-				MapRoutes = lstMapRoutes;
+				MapRoutes = new ObservableRangeCollection<Route> { value };
 			}
 		}
 
@@ -117,7 +115,7 @@ namespace NorneVia.ViewModels
 		/// <summary>
 		/// Sampling step of chart building; position matching searches the points it kept.
 		/// </summary>
-		private int N = 5; // desplay each N-th element only
+		private int chartSamplingStep = 5;
 
 		#endregion commands
 
@@ -431,7 +429,7 @@ namespace NorneVia.ViewModels
 
 					// skip height due to performance
 					// don't skip min and max point
-					if (index % N != 0 && point.Height != minHeight && point.Height != maxHeight)
+					if (index % chartSamplingStep != 0 && point.Height != minHeight && point.Height != maxHeight)
 					{
 						continue;
 					}

@@ -187,8 +187,7 @@ namespace NorneVia.ViewModels
 
             try
             {
-                var region = Region;
-                region.MapImage = await _imageRepo.GetImageUrl(Region.MapImageID.Value);
+                Region.MapImage = await _imageRepo.GetImageUrl(Region.MapImageID.Value);
             }
             catch (Exception ex)
             {
@@ -331,8 +330,8 @@ namespace NorneVia.ViewModels
                 {
                     try
                     {
-                        var rp = await _routeRepo.GetRoutePoints(route.RouteId);
-                        route.RoutePoints = new ObservableRangeCollection<RoutePoint>(rp);
+                        var routePoints = await _routeRepo.GetRoutePoints(route.RouteId);
+                        route.RoutePoints = new ObservableRangeCollection<RoutePoint>(routePoints);
                     }
                     catch (Exception ex)
                     {
@@ -363,7 +362,7 @@ namespace NorneVia.ViewModels
                 var dataFeed = new List<Route>();
 
                 //featured news feed
-                var newsFeeds = await _newsFeedRepo.GetFeaturedNewsFeed(global::NorneVia.Helpers.Settings.AppCustomerId, Region?.RegionId);
+                var newsFeeds = await _newsFeedRepo.GetFeaturedNewsFeed(Settings.AppCustomerId, Region?.RegionId);
                 // An image fetch that fails here throws into the outer catch. That drops all news
                 // and ads for this load, not only the one item.
                 foreach (var nf in newsFeeds)
@@ -465,14 +464,14 @@ namespace NorneVia.ViewModels
                     var route = Routes[i];
                     if (route == null)
                         continue;
-                    var rt = translations.ContainsKey(route.RouteId) ? translations[route.RouteId] : null;
-                    if (rt != null)
+                    var translation = translations.ContainsKey(route.RouteId) ? translations[route.RouteId] : null;
+                    if (translation != null)
                     {
                         // Empty translated fields keep the current text, so a partial translation
                         // never blanks a route.
-                        route.RouteName = string.IsNullOrEmpty(rt.Name) ? route.RouteName : rt.Name;
-                        route.RouteDescription = string.IsNullOrEmpty(rt.Description) ? route.RouteDescription : rt.Description;
-                        route.RoutePath = string.IsNullOrEmpty(rt.RoutePath) ? route.RoutePath : rt.RoutePath;
+                        route.RouteName = string.IsNullOrEmpty(translation.Name) ? route.RouteName : translation.Name;
+                        route.RouteDescription = string.IsNullOrEmpty(translation.Description) ? route.RouteDescription : translation.Description;
+                        route.RoutePath = string.IsNullOrEmpty(translation.RoutePath) ? route.RoutePath : translation.RoutePath;
                     }
                 }
             }
@@ -622,12 +621,12 @@ namespace NorneVia.ViewModels
                 }
                 else if (filterItem?.RouteFilterType == RouteFilterType.SOURCE)
                 {
-                    var srcVal = int.TryParse(_activeFilterItem?.Value, out int i) ? (int?)i : null; ;
+                    var srcVal = int.TryParse(_activeFilterItem?.Value, out int i) ? (int?)i : null;
                     await FilterRoutes(sourceId: srcVal);
                 }
                 else if (filterItem?.RouteFilterType == RouteFilterType.POI)
                 {
-                    var poiVal = int.TryParse(_activeFilterItem?.Value, out int i) ? (int?)i : null; ;
+                    var poiVal = int.TryParse(_activeFilterItem?.Value, out int i) ? (int?)i : null;
                     await FilterRoutes(poiId: poiVal);
                 }
             }

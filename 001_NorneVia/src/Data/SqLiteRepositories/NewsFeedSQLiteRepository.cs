@@ -21,20 +21,18 @@ namespace NorneVia.Data.SqLiteRepositories
 			// expiring exactly now counts as expired because the test is strictly greater.
 			var now = DateTime.Now;
 			await EnsureInitialized().ConfigureAwait(false);
-			var customerRegions = await GetCustomerNewsFeedIds(customerId);
-			var activeNewsFeeds = await Database.Table<NewsFeed>().Where(x=>customerRegions.Contains(x.NewsFeedID)&&(x.ExpirationDate==null||x.ExpirationDate>now)).ToListAsync().ConfigureAwait(false);
-			return activeNewsFeeds;
+			var customerNewsFeedIds = await GetCustomerNewsFeedIds(customerId);
+			return await Database.Table<NewsFeed>().Where(x=>customerNewsFeedIds.Contains(x.NewsFeedID)&&(x.ExpirationDate==null||x.ExpirationDate>now)).ToListAsync().ConfigureAwait(false);
 		}
 
 		public async Task<int> GetActiveNewsFeedCount(int customerId)
 		{
 			var now = DateTime.Now;
 			await EnsureInitialized().ConfigureAwait(false);
-			var customerRegions = await GetCustomerNewsFeedIds(customerId);
+			var customerNewsFeedIds = await GetCustomerNewsFeedIds(customerId);
 			// This filter must stay identical to GetActiveNewsFeed so the count matches the listed
 			// items.
-			var activeNewsFeeds = await Database.Table<NewsFeed>().Where(x => customerRegions.Contains(x.NewsFeedID) && (x.ExpirationDate == null || x.ExpirationDate > now)).CountAsync().ConfigureAwait(false);
-			return activeNewsFeeds;
+			return await Database.Table<NewsFeed>().Where(x => customerNewsFeedIds.Contains(x.NewsFeedID) && (x.ExpirationDate == null || x.ExpirationDate > now)).CountAsync().ConfigureAwait(false);
 		}
 
 		private async Task<IEnumerable<int>> GetCustomerNewsFeedIds(int customerId)
@@ -42,23 +40,20 @@ namespace NorneVia.Data.SqLiteRepositories
 			await EnsureInitialized().ConfigureAwait(false);
 			// The row list is materialized before projecting; an empty list makes the Contains
 			// filter match nothing, so the result is empty rather than all items.
-			var customerRegionNewsFeedIds = (await Database.Table<CustomerRegionNewsFeed>().Where(x=>x.CustomerId==customerId).ToListAsync().ConfigureAwait(false)).Select(x => x.NewsFeedId).ToList();
-			return customerRegionNewsFeedIds;
+			return (await Database.Table<CustomerRegionNewsFeed>().Where(x=>x.CustomerId==customerId).ToListAsync().ConfigureAwait(false)).Select(x => x.NewsFeedId).ToList();
 		}
 
 		public async Task<int> GetNewsFeedImageCount(int newsFeedID)
 		{
 			await EnsureInitialized().ConfigureAwait(false);
-			int newsFeedImageCount = await Database.Table<NewsFeedImage>().Where(x=>x.NewsFeedId==newsFeedID).CountAsync().ConfigureAwait(false);
-			return newsFeedImageCount;
+			return await Database.Table<NewsFeedImage>().Where(x=>x.NewsFeedId==newsFeedID).CountAsync().ConfigureAwait(false);
 		}
 
 
 		public async Task<IEnumerable<int>> GetNewsFeedImageIds(int newsFeedId)
 		{
 			await EnsureInitialized().ConfigureAwait(false);
-			var newsFeedImageIds = (await Database.Table<NewsFeedImage>().Where(x=>x.NewsFeedId==newsFeedId).ToListAsync().ConfigureAwait(false)).Select(x => x.ImageId).ToList();
-			return newsFeedImageIds;
+			return (await Database.Table<NewsFeedImage>().Where(x=>x.NewsFeedId==newsFeedId).ToListAsync().ConfigureAwait(false)).Select(x => x.ImageId).ToList();
 		}
 
 
@@ -73,24 +68,23 @@ namespace NorneVia.Data.SqLiteRepositories
 			// null value), and a news item featured in several regions is kept once, with its lowest
 			// index.
 			bool allRegions = !regionId.HasValue;
-			var customerRegions = (await Database.Table<CustomerRegionNewsFeed>().Where(x =>
+			var favoriteIndexes = (await Database.Table<CustomerRegionNewsFeed>().Where(x =>
 				x.CustomerId == customerId && (allRegions || x.RegionId == regionId) &&
 				x.IsFavorite == true && x.FavoriteIndex>=0).ToListAsync().ConfigureAwait(false)).GroupBy(x=>x.NewsFeedId).ToDictionary(x=>x.Key,x=>x.Min(y=>y.FavoriteIndex));
-			var tmpFavNewsFeedIds = customerRegions?.Keys.ToList();
+			var favoriteNewsFeedIds = favoriteIndexes?.Keys.ToList();
 			// An empty list is returned when no items are featured, never null.
-			if (tmpFavNewsFeedIds==null||tmpFavNewsFeedIds.Count()==0)
+			if (favoriteNewsFeedIds==null||favoriteNewsFeedIds.Count()==0)
 			{
 				return newsFeedList;
 			}
 
-			var allFavNewsFeed = await Database.Table<NewsFeed>().Where(x => tmpFavNewsFeedIds.Contains(x.NewsFeedID) && (x.ExpirationDate == null || x.ExpirationDate > now)).ToListAsync().ConfigureAwait(false);
-			newsFeedList = allFavNewsFeed;
+			newsFeedList = await Database.Table<NewsFeed>().Where(x => favoriteNewsFeedIds.Contains(x.NewsFeedID) && (x.ExpirationDate == null || x.ExpirationDate > now)).ToListAsync().ConfigureAwait(false);
 			foreach (var newsFeed in newsFeedList)
 			{
 				// Every item here passed the Contains filter on the dictionary keys, so the
 				// indexer cannot miss; the order of the returned list is whatever SQLite returns,
 				// and callers sort by FavoriteIndex themselves.
-				newsFeed.FavoriteIndex = customerRegions[newsFeed.NewsFeedID];
+				newsFeed.FavoriteIndex = favoriteIndexes[newsFeed.NewsFeedID];
 			}
 			return newsFeedList;
 		}

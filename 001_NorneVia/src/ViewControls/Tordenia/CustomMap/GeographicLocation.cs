@@ -152,8 +152,8 @@ namespace NorneVia.ViewControls.Tordenia.CustomMap
                     // Each point becomes a unit vector on the sphere. Averaging the vectors and
                     // converting back gives a centre that also works across the 180° meridian,
                     // where averaging degrees would not.
-                    var lat = (double)item.Latitude;
-                    var lon = (double)item.Longitude;
+                    var lat = item.Latitude;
+                    var lon = item.Longitude;
                     if (lat > maxLat) maxLat = lat;
                     if (lon > maxLong) maxLong = lon;
 

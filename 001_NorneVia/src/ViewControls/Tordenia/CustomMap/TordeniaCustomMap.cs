@@ -30,13 +30,13 @@ namespace NorneVia.ViewControls.Tordenia.CustomMap
          BindableProperty.Create(propertyName: nameof(PoiClicked),
          returnType: typeof(System.Windows.Input.ICommand),
          declaringType: typeof(TordeniaCustomMap),
-         defaultValue: (System.Windows.Input.ICommand)null);
+         defaultValue: null);
 
         public static readonly BindableProperty RouteClickedProperty =
          BindableProperty.Create(propertyName: nameof(RouteClicked),
          returnType: typeof(System.Windows.Input.ICommand),
          declaringType: typeof(TordeniaCustomMap),
-         defaultValue: (System.Windows.Input.ICommand)null);
+         defaultValue: null);
 
         /// <summary>
         /// Setting a new collection moves the change subscription from the old collection to the
