@@ -13,12 +13,12 @@ namespace NorneVia.Helpers
         /// </summary>
         public double HeapUsage()
         {
-            return (double)UsedMemory / (double)TotalMemory;
+            return (double)UsedMemory / TotalMemory;
         }
 
         public double Usage()
         {
-            return (double)UsedMemory / (double)MaxMemory;
+            return (double)UsedMemory / MaxMemory;
         }
     }
 }

@@ -48,7 +48,7 @@ namespace NorneVia.ViewControls
         {
             try
             {
-                imageRatio = (double)e.ImageInformation.OriginalHeight / (double)e.ImageInformation.OriginalWidth;
+                imageRatio = (double)e.ImageInformation.OriginalHeight / e.ImageInformation.OriginalWidth;
             }
             catch (Exception exception)
             {

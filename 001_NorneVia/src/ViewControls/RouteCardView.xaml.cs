@@ -107,7 +107,7 @@ namespace NorneVia.ViewControls
             {
                 // The ratio is height over width, so an 800×600 original gives 0.75. If this
                 // throws, the previous ratio is kept.
-                imageRatio = (double)e.ImageInformation.OriginalHeight / (double)e.ImageInformation.OriginalWidth;
+                imageRatio = (double)e.ImageInformation.OriginalHeight / e.ImageInformation.OriginalWidth;
             }
             catch (System.Exception ex)
             {

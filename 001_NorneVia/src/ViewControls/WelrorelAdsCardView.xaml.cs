@@ -71,17 +71,17 @@ namespace NorneVia.ViewControls
                 // forward taps.
                 foreach (var cardView1 in detailsCol1.Children)
                 {
-                    if (cardView1 is WelrorelAdCardView) (cardView1 as WelrorelAdCardView).WelrorelAdCardSelected -= OnWelrorelAdCardSelected;
+                    if (cardView1 is WelrorelAdCardView card) card.WelrorelAdCardSelected -= OnWelrorelAdCardSelected;
                 }
                 foreach (var cardView2 in detailsCol2.Children)
                 {
-                    if (cardView2 is WelrorelAdCardView) (cardView2 as WelrorelAdCardView).WelrorelAdCardSelected -= OnWelrorelAdCardSelected;
+                    if (cardView2 is WelrorelAdCardView card) card.WelrorelAdCardSelected -= OnWelrorelAdCardSelected;
                 }
                 detailsCol1.Children.Clear();
                 detailsCol2.Children.Clear();
 
                 // The empty-state label shows for both a null and an empty collection.
-                lblNoWelrorelAds.IsVisible = Items?.Count > 0 ? false : true;
+                lblNoWelrorelAds.IsVisible = !(Items?.Count > 0);
 
                 if (Items == null) return;
 
