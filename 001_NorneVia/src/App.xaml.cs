@@ -96,7 +96,7 @@ namespace NorneVia
             }
             catch (Exception ex)
             {
-                Helpers.Logger.Instance.Error(ex.Message.ToString());
+                Helpers.Logger.Instance.Error(ex.Message);
             }
         }
 
