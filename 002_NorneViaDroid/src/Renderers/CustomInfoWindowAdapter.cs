@@ -13,7 +13,7 @@ namespace NorneVia.Droid.Renderers
             this._context = context;
         }
 
-		public global::Android.Views.View GetInfoContents(global::Android.Gms.Maps.Model.Marker market)
+		public global::Android.Views.View GetInfoContents(global::Android.Gms.Maps.Model.Marker marker)
         {
 			return null;
         }

@@ -355,23 +355,21 @@ namespace NorneVia.Droid.Renderers
 
 
                 var polNorth =  e.Polyline.Points.Max(x => x.Latitude);
-                // Despite its name, polSouth is the smallest longitude, and polWest is the
-                // midpoint of the longitude span.
-                var polSouth = e.Polyline.Points.Min(x => x.Longitude);
+                var polWest = e.Polyline.Points.Min(x => x.Longitude);
                 var polEast = e.Polyline.Points.Max(x => x.Longitude);
-                var polWest = polSouth + (polEast - polSouth) / 2;
+                var polCenterWestEast = polWest + (polEast - polWest) / 2;
 
                 var pointNS = polNorth > centerByNorthSouth ? centerByNorthSouth : polNorth;
 
-                var newShows = new global::Android.Gms.Maps.Model.LatLng(pointNS, polWest);
+                var infoWindowPosition = new global::Android.Gms.Maps.Model.LatLng(pointNS, polCenterWestEast);
 
                 // A single invisible marker (alpha 0) is reused to show the popup for every route;
                 // its tag stores the polyline id that is looked up on a popup click.
                 if(_markerForInfoWindow == null)
                     _markerForInfoWindow = _nativeMap.AddMarker(new global::Android.Gms.Maps.Model.MarkerOptions().SetAlpha(0f)
-                        .InfoWindowAnchor(0.6f, 1f).SetPosition(newShows).SetTitle(route.RouteName));
+                        .InfoWindowAnchor(0.6f, 1f).SetPosition(infoWindowPosition).SetTitle(route.RouteName));
                 _markerForInfoWindow.Tag = e.Polyline.Id;
-                _markerForInfoWindow.Position = newShows;
+                _markerForInfoWindow.Position = infoWindowPosition;
                 _markerForInfoWindow.Title = route.RouteName;
 
                 if (_markerForInfoWindow.IsInfoWindowShown == false)

@@ -13,25 +13,25 @@ namespace NorneVia.Droid.Renderers
         private static int TILE_HEIGHT = 256;
         private static int BUFFER_SIZE = 16 * 1024;
 
-        private Data.Abstractions.RepositoryInterfaces.IMapTileRepository _MapTileRepo;
+        private Data.Abstractions.RepositoryInterfaces.IMapTileRepository _mapTileRepo;
         private global::Android.Content.Res.AssetManager assets;
 
         public CustomMapTileProvider(global::Android.Content.Res.AssetManager assets, Data.Abstractions.RepositoryInterfaces.IMapTileRepository mapTileRepo)
         {
             this.assets = assets;
-            _MapTileRepo = mapTileRepo;
+            _mapTileRepo = mapTileRepo;
         }
 
         public CustomMapTileProvider(Data.Abstractions.RepositoryInterfaces.IMapTileRepository mapTileRepo)
         {
-            _MapTileRepo = mapTileRepo;
+            _mapTileRepo = mapTileRepo;
         }
 
         public global::Android.Gms.Maps.Model.Tile GetTile(int xValue, int yValue, int zoom)
         {
             // Blocks the tile thread on the repository task. A null result becomes NoTile, so that
             // tile is left blank.
-            byte[] image = _MapTileRepo.GetMapTile(zoom, xValue, yValue).Result;
+            byte[] image = _mapTileRepo.GetMapTile(zoom, xValue, yValue).Result;
             if (image != null)
             {
                 return new global::Android.Gms.Maps.Model.Tile(TILE_WIDTH, TILE_HEIGHT, image);
