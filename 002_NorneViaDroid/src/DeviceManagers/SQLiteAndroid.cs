@@ -1,4 +1,5 @@
 using NorneVia.DeviceManagers;
+using NorneVia.Helpers;
 using Plugin.CurrentActivity;
 using System;
 using System.IO;
@@ -10,9 +11,8 @@ namespace NorneVia.Droid.DeviceManagers
         public string GetDatabasePath()
         {
             string docs = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-            var sqliteFilename = "NorneVia.db";
-            string versionPath = Path.Combine(docs, "DbVersion.txt");
-            string path = Path.Combine(docs, sqliteFilename);
+            string versionPath = Path.Combine(docs, Settings.DbVersionFile);
+            string path = Path.Combine(docs, Settings.DBFileName);
            
             if (!File.Exists(path) || GetDbVersion(versionPath) < 186)
             {
