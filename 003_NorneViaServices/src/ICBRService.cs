@@ -16,6 +16,6 @@ namespace NorneVia.Services
         /// <summary>
         /// Fire-and-forget: returns immediately, and failures are only logged.
         /// </summary>
-        void LogWelrorelAdClick(IWelrorelAd welrorelAdLog, string source, string deviceModel);
+        void LogWelrorelAdClick(IWelrorelAd welrorelAd, string source, string deviceModel);
     }
 }
